@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Assets.Scripts.DataMigration {
+    /// <summary>
+    /// Declares no fields or methods of its own.
+    /// </summary>
+    public class DataMigrationManager : MonoBehaviour {
+    }
+}

@@ -1,0 +1,5 @@
+/// <summary>
+/// Declares nothing; all behaviour comes from the Pushwoosh base class.
+/// </summary>
+public class PushNotificationsIOS : Pushwoosh {
+}
