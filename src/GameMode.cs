@@ -10,14 +10,14 @@ namespace Assets.Scripts
         }
 
         /// <summary>
-        /// French and German use the nine-second mode; every other language uses sixty seconds.
+        /// French and German show the answer info; every other language uses the default mode.
         /// Requires a current user profile.
         /// </summary>
         private static GameModeType GetMode()
         {
             return UserProfiles.Current.Language == LanguageEnum.French || UserProfiles.Current.Language == LanguageEnum.German
-                ? GameModeType.NineSeconds
-                : GameModeType.SixtySeconds;
+                ? GameModeType.AnswerInfo
+                : GameModeType.Default;
         }
     }
 }

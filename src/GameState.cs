@@ -1,5 +1,4 @@
 using Assets.Scripts.Managers;
-using Assets.Scripts.Pages;
 using Assets.Scripts.Utils.PlayerPrefs;
 using System;
 using UnityEngine;

@@ -1,3 +1,4 @@
+using SQLite;
 using SQLite4Unity3d;
 
 namespace Assets.Scripts.DataMigration

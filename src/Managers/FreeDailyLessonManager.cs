@@ -20,7 +20,7 @@ namespace Assets.Scripts.Managers
         {
             foreach (var user in UserProfiles.All)
             {
-                if (user.Type == UserProfileType.Free)
+                if (user.Type == UserProfileType.Created)
                 {
                     foreach (var languageProfile in user.LanguageProfiles.Values)
                     {

@@ -74,7 +74,7 @@ namespace Assets.Scripts.Managers
         {
             foreach (UserProfile profile in UserProfiles.All)
             {
-                if (profile.Type != ProfileType.Child)
+                if (profile.Type != UserProfileType.Created)
                 {
                     continue;
                 }

@@ -1,4 +1,5 @@
 using System;
+using SQLite;
 
 namespace SQLite4Unity3d {
     public class SQLiteException : Exception {

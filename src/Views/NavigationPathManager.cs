@@ -1,4 +1,3 @@
-using Assets.Scripts.Models;
 using UnityEngine;
 
 namespace Assets.Scripts.Views

@@ -35,6 +35,14 @@ namespace Assets.Scripts.Views
         public List<Graphic> ButtonElements;
 
         /// <summary>
+        /// The platform the game runs on, which decides whether the star rating is offered.
+        /// </summary>
+        private new GameBuildTargetPlatform Target
+        {
+            get { return Application.platform == RuntimePlatform.IPhonePlayer ? GameBuildTargetPlatform.iOS : GameBuildTargetPlatform.Android; }
+        }
+
+        /// <summary>
         /// The star rating is shown on iOS only, and the feedback panel stays hidden until a star
         /// is chosen.
         /// </summary>

@@ -1,0 +1,25 @@
+// Stand-in for the engine's AudioSource: it prints what it plays and at what volume.
+using System;
+
+namespace UnityEngine
+{
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip { get; set; }
+
+        public float volume { get; set; } = 1;
+
+        public bool isPlaying { get; private set; }
+
+        public void Play()
+        {
+            isPlaying = true;
+            Console.WriteLine($"AudioSource {name}: play {clip?.name ?? "nothing"} at volume {volume:F2}");
+        }
+
+        public void PlayOneShot(AudioClip audioClip)
+        {
+            Console.WriteLine($"AudioSource {name}: play once {audioClip?.name ?? "nothing"} at volume {volume:F2}");
+        }
+    }
+}
