@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text;
 using Assets.Scripts.Managers;
 using Assets.Scripts.Utils;
 using UnityEngine;
@@ -9,8 +7,7 @@ using UnityEngine;
 namespace Assets.Scripts
 {
     /// <summary>
-    /// Answer state of one player for every question of one language, backed by a text file in
-    /// persistentDataPath.
+    /// Answer state of one player for every question of one language, stored through GameStorage.
     /// </summary>
     public class UserQuestionsPool
     {
@@ -22,7 +19,7 @@ namespace Assets.Scripts
             _userProfileId = userProfileId;
             _language = language;
 
-            // Questions must be filled before loading, because loaded lines only update ids
+            // Questions must be filled before loading, because loaded progress only updates ids
             // already present.
             Initialize(questionsPool);
             
@@ -43,67 +40,36 @@ namespace Assets.Scripts
         }
         
         /// <summary>
-        /// Writes one "id|state" line per answered question using the enum's int value, e.g.
-        /// "42|2". Unanswered questions are left out, so they load back as None. The file is
-        /// overwritten each time.
+        /// Hands GameStorage one (id, state) pair per answered question. Unanswered questions are
+        /// left out, so they load back as None. The stored progress is overwritten each time.
         /// </summary>
         public void SaveQuestionsProgress()
         {
-            var sb = new StringBuilder();
+            var questionsProgress = new List<KeyValuePair<int, AnswerState>>();
             
             foreach (var question in Questions.Values)
             {
                 if (question.AnswerState != AnswerState.None)
                 {
-                    sb.AppendLine(question.Question.Id + "|" + (int)question.AnswerState);
+                    questionsProgress.Add(new KeyValuePair<int, AnswerState>(question.Question.Id, question.AnswerState));
                 }
             }
             
-            System.IO.File.WriteAllText(GetQestionsProgressPath(), sb.ToString());
+            GameStorage.Get(_userProfileId, _language).SaveQuestionsProgress(questionsProgress);
         }
 
         /// <summary>
-        /// Ids missing from the pool are skipped. A line without a '|' or with non-numeric parts
-        /// throws.
+        /// Ids missing from the pool are skipped. A malformed stored entry throws in GameStorage.
         /// </summary>
         private void LoadQestionsProgress()
         {
-            var filePath = GetQestionsProgressPath();
-            if (System.IO.File.Exists(filePath))
+            foreach (var questionProgress in GameStorage.Get(_userProfileId, _language).LoadQuestionsProgress())
             {
-                var allLines = System.IO.File.ReadAllLines(filePath);
-                
-                foreach (var line in allLines)
+                if (Questions.ContainsKey(questionProgress.Key))
                 {
-                    var values = line.Split('|');
-                    
-                    var questionId = int.Parse(values[0]);
-                    if (Questions.ContainsKey(questionId))
-                    {
-                        Questions[questionId].AnswerState = (AnswerState)int.Parse(values[1]);
-                    }
+                    Questions[questionProgress.Key].AnswerState = questionProgress.Value;
                 }
             }
-            else
-            {
-                Debug.Log("Questions progress file doesn't exist. path: " + filePath);
-            }
-        }
-
-        /// <summary>
-        /// For example, "&lt;persistentDataPath&gt;/Max-52817-French.txt", with the language
-        /// written by its enum name.
-        /// </summary>
-        private string GetQestionsProgressPath()
-        {
-            var path = string.Format("{0}/{1}-{2}.txt", 
-                Application.persistentDataPath, 
-                _userProfileId, 
-                _language);
-
-            Debug.Log(path);
-            
-            return path;
         }
         
         /// <summary>
@@ -111,7 +77,7 @@ namespace Assets.Scripts
         /// </summary>
         public void DeleteProgress()
         {
-            File.Delete(GetQestionsProgressPath());
+            GameStorage.Get(_userProfileId, _language).DeleteQuestionsProgress();
             
             Questions = null;
         }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Player;
 using UnityEngine;
 
 namespace Tests
@@ -15,6 +16,18 @@ namespace Tests
             Directory.CreateDirectory(dataPath);
             PlayerLoop.Reset(dataPath, platform);
             return dataPath;
+        }
+
+        /// <summary>
+        /// Starts the game as the start does, on a new data folder or the given one, and returns
+        /// what it prints from then on.
+        /// </summary>
+        public static StringWriter Start(RuntimePlatform platform = RuntimePlatform.Android, string dataPath = null)
+        {
+            var output = new StringWriter();
+            Console.SetOut(output);
+            Program.Start(dataPath ?? NewSession(platform), platform);
+            return output;
         }
     }
 }

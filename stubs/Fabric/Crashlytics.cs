@@ -1,5 +1,8 @@
-// Stand-in for the Crashlytics crash log: a plain stand-in that prints.
+// Stand-in for the Crashlytics crash log: it prints the user id and keeps the log lines, as a crash
+// reporter does until it sends them, in crashlytics.log in the data folder.
 using System;
+using System.IO;
+using UnityEngine;
 
 namespace Fabric.Crashlytics
 {
@@ -12,7 +15,7 @@ namespace Fabric.Crashlytics
 
         public static void Log(string message)
         {
-            Console.WriteLine("Crashlytics: log " + message);
+            File.AppendAllText(Path.Combine(Application.persistentDataPath, "crashlytics.log"), message + Environment.NewLine);
         }
     }
 }

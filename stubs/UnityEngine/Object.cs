@@ -89,6 +89,12 @@ namespace UnityEngine
         {
             foreach (var component in _components.ToArray())
             {
+                // A component that switches its object off while it is switched on stops the rest.
+                if (activeInHierarchy != active)
+                {
+                    return;
+                }
+
                 if (active)
                 {
                     component.OnActivated();
@@ -101,7 +107,7 @@ namespace UnityEngine
 
             foreach (var child in transform.Children.ToArray())
             {
-                if (child.gameObject._activeSelf)
+                if (child.gameObject._activeSelf && activeInHierarchy == active)
                 {
                     child.gameObject.PropagateActivation(active);
                 }
@@ -254,6 +260,11 @@ namespace UnityEngine
         private Transform _parent;
 
         internal List<Transform> Children { get; } = new List<Transform>();
+
+        public int childCount
+        {
+            get { return Children.Count; }
+        }
 
         public Transform parent
         {

@@ -94,6 +94,23 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// The app goes to the background (true) or comes back (false).
+        /// </summary>
+        public static void Pause(bool pauseStatus)
+        {
+            Behaviours.ToList().ForEach(a => a.SendMessage("OnApplicationPause", pauseStatus));
+        }
+
+        /// <summary>
+        /// The app quits: OnApplicationQuit, and the preferences are written.
+        /// </summary>
+        public static void Quit()
+        {
+            Behaviours.ToList().ForEach(a => a.SendMessage("OnApplicationQuit"));
+            PlayerPrefs.Save();
+        }
+
+        /// <summary>
         /// Runs frames until that much game time has passed.
         /// </summary>
         public static void Run(float seconds)
