@@ -146,6 +146,10 @@ namespace Player
                 {
                     Console.WriteLine("  " + gameObject.name + ": input \"" + inputField.text + "\"");
                 }
+                else if (gameObject.GetComponent<Slider>() is Slider slider)
+                {
+                    Console.WriteLine("  " + gameObject.name + ": slider " + slider.value.ToString("F2", CultureInfo.InvariantCulture));
+                }
                 else if (text != null)
                 {
                     Console.WriteLine("  " + gameObject.name + ": " + text.text.Replace("\n", " | "));

@@ -30,8 +30,8 @@ namespace Player
         private static readonly Dictionary<string, int> Counts = new Dictionary<string, int>
         {
             { "Categories", 10 }, { "CheckMarks", 10 }, { "Headlines", 10 }, { "Messages", 10 }, { "Icons", 10 },
-            { "Difficulties", 5 }, { "Stars", 5 }, { "AnswersTextComponents", 4 }, { "Buttons", 4 },
-            { "ButtonsBackgrounds", 4 }, { "ProfileAnimators", 3 }, { "ButtonsTexts", 3 }, { "RateMessages", 3 },
+            { "Difficulties", 5 }, { "AnswersTextComponents", 4 }, { "Buttons", 4 },
+            { "ButtonsBackgrounds", 4 }, { "ProfileAnimators", 3 }, { "ButtonsTexts", 3 },
             { "LocalizationSprites", 3 }, { "ButtonCanvasGroups", 3 }, { "MusicOnOffSprites", 2 },
             { "SoundsOnOffSprites", 2 }, { "InputFieldGraphics", 2 }, { "LockButtons", 3 }, { "ButtonElements", 3 }
         };
@@ -181,8 +181,16 @@ namespace Player
             Create<LocalizedImages>("LocalizedImages", mainMenu.Content.transform);
             Create<EmptyGraphic>("EmptyGraphic", Get<GetPlayerNameView>().Content.transform);
 
-            var rating = Get<OptionsView>().Content.transform;
-            Create<PlatformDependUI>("PlatformDependUI", rating).Platforms = new List<RuntimePlatform> { RuntimePlatform.IPhonePlayer };
+            // The star rating and its feedback panel are there on iOS only.
+            var options = Get<OptionsView>();
+            var starRating = Create<PlatformDependUI>("StarRating", options.Content.transform);
+            starRating.Platforms = new List<RuntimePlatform> { RuntimePlatform.IPhonePlayer };
+            options.Stars = Enumerable.Range(0, 5).Select(i => Placeholder<Transform>("Star" + i, starRating.transform).gameObject).ToArray();
+            options.FeedbackAnimator = Placeholder<Animator>("FeedbackAnimator", options.Content.transform);
+            var feedback = options.FeedbackAnimator.transform;
+            options.RateMessages = Enumerable.Range(0, 3).Select(i => Placeholder<Transform>("RateMessage" + i, feedback).gameObject).ToList();
+            options.EmailButton = Placeholder<Button>("EmailButton", feedback).gameObject;
+            options.RateButton = Placeholder<Button>("RateButton", feedback).gameObject;
 
             var debugPanel = Get<DebugManager>();
             debugPanel.BuildTimeStamp = ScriptableObject.CreateInstance<BuildTimeStamp>();
