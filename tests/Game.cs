@@ -29,5 +29,16 @@ namespace Tests
             Program.Start(dataPath ?? NewSession(platform), platform);
             return output;
         }
+
+        /// <summary>
+        /// Gives the running game these commands, one after the other, as a user would.
+        /// </summary>
+        public static void Run(params string[] commands)
+        {
+            foreach (var command in commands)
+            {
+                Commands.Run(command);
+            }
+        }
     }
 }
