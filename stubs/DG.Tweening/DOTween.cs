@@ -65,6 +65,11 @@ namespace DG.Tweening
             return tweener;
         }
 
+        internal static void Reset()
+        {
+            Tweens.Clear();
+        }
+
         public static int Kill(object targetOrId)
         {
             return Tweens.RemoveAll(a => a.Target == targetOrId);

@@ -77,6 +77,12 @@ namespace I2.Loc
             return FindLanguage(Language, AllowDiscartingRegion) != null;
         }
 
+        internal static void Reset()
+        {
+            _currentLanguage = null;
+            OnLocalizeEvent = null;
+        }
+
         internal static void LocalizeAll()
         {
             OnLocalizeEvent?.Invoke();

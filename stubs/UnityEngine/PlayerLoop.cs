@@ -21,7 +21,8 @@ namespace UnityEngine
         internal static event Action LateFrame;
 
         /// <summary>
-        /// Destroys every object and starts a new session on that data folder and platform.
+        /// Destroys every object and starts a new session on that data folder and platform, as a
+        /// new start of the app: loaded assets and the plug-ins' state are gone too.
         /// </summary>
         public static void Reset(string persistentDataPath, RuntimePlatform platform)
         {
@@ -38,6 +39,9 @@ namespace UnityEngine
             Application.persistentDataPath = persistentDataPath;
             PlayerPrefs.Reload();
             Purchasing.UnityPurchasing.Reset();
+            Resources.Unload();
+            I2.Loc.LocalizationManager.Reset();
+            DG.Tweening.DOTween.Reset();
         }
 
         /// <summary>

@@ -19,6 +19,11 @@ namespace UnityEngine
             get { return Path.Combine(AppContext.BaseDirectory, "Resources"); }
         }
 
+        internal static void Unload()
+        {
+            Loaded.Clear();
+        }
+
         public static T Load<T>(string path) where T : Object
         {
             if (!Loaded.TryGetValue(path, out var asset))
