@@ -15,6 +15,7 @@ namespace Tests
             var dataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dataPath);
             PlayerLoop.Reset(dataPath, platform);
+            UnityEngine.Purchasing.UnityPurchasing.ResetForTest();
             return dataPath;
         }
 

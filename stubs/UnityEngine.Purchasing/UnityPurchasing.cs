@@ -45,9 +45,10 @@ namespace UnityEngine.Purchasing
         }
 
         /// <summary>
-        /// Starts a new session: purchases are declined again and no receipt is held.
+        /// To be called only by tests: a new store account, where purchases are declined again and
+        /// no receipt is held.
         /// </summary>
-        internal static void Reset()
+        public static void ResetForTest()
         {
             _approve = false;
             Receipts.Clear();

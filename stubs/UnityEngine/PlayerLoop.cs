@@ -22,7 +22,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Destroys every object and starts a new session on that data folder and platform, as a
-        /// new start of the app: loaded assets and the plug-ins' state are gone too.
+        /// new start of the app: loaded assets and the plug-ins' state are gone too (the store's
+        /// purchases are not the app's: they stay).
         /// </summary>
         public static void Reset(string persistentDataPath, RuntimePlatform platform)
         {
@@ -38,7 +39,6 @@ namespace UnityEngine
             Application.platform = platform;
             Application.persistentDataPath = persistentDataPath;
             PlayerPrefs.Reload();
-            Purchasing.UnityPurchasing.Reset();
             Resources.Unload();
             I2.Loc.LocalizationManager.Reset();
             DG.Tweening.DOTween.Reset();
