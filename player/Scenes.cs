@@ -171,6 +171,7 @@ namespace Player
             modeControl.ForFreeLessonsPassedMode = new List<GameObject> { Placeholder<Button>("OfferButton", lessonResult.Content.transform).gameObject };
             modeControl.ForStandardMode = new List<GameObject> { Placeholder<Button>("NextLessonButton", lessonResult.Content.transform).gameObject };
             lessonResult.NewHighestKQEffect = Create<AppearSFX>("NewHighestKQEffect", lessonResult.Content.transform).gameObject;
+            lessonResult.NewHighestKQEffect.SetActive(false);
 
             var mainMenu = Get<MainMenuView>();
             var startButton = Placeholder<Button>("StartGameButton", mainMenu.Content.transform).gameObject;

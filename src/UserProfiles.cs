@@ -196,7 +196,7 @@ namespace Assets.Scripts
                     var percentString = I2.Loc.LocalizationManager.GetTermTranslation(rank.PercentTerm);
                     percentString = percentString.Replace(',', '.');
                     
-                    if (float.TryParse(percentString, out float percent))
+                    if (float.TryParse(percentString, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float percent))
                     {
                         rank.SuccessPercentToGet = percent;
                     }

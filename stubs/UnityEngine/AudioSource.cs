@@ -1,5 +1,6 @@
 // Stand-in for the engine's AudioSource: it prints what it plays and at what volume.
 using System;
+using System.Globalization;
 
 namespace UnityEngine
 {
@@ -14,12 +15,12 @@ namespace UnityEngine
         public void Play()
         {
             isPlaying = true;
-            Console.WriteLine($"AudioSource {name}: play {clip?.name ?? "nothing"} at volume {volume:F2}");
+            Console.WriteLine($"AudioSource {name}: play {clip?.name ?? "nothing"} at volume {volume.ToString("F2", CultureInfo.InvariantCulture)}");
         }
 
         public void PlayOneShot(AudioClip audioClip)
         {
-            Console.WriteLine($"AudioSource {name}: play once {audioClip?.name ?? "nothing"} at volume {volume:F2}");
+            Console.WriteLine($"AudioSource {name}: play once {audioClip?.name ?? "nothing"} at volume {volume.ToString("F2", CultureInfo.InvariantCulture)}");
         }
     }
 }
