@@ -75,7 +75,7 @@ namespace I2.Loc
                 }
             }
 
-            LocalizationManager.LocalizeAll();
+            LocalizationManager.RaiseTermsImported();
             var unknown = header.Skip(3).Where(a => FindLanguage(a) == null).ToList();
             return unknown.Count == 0 ? string.Empty : "Languages not in the source: " + string.Join(", ", unknown);
         }

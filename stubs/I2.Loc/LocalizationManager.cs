@@ -14,6 +14,11 @@ namespace I2.Loc
 
         public static event OnLocalizeCallback OnLocalizeEvent;
 
+        /// <summary>
+        /// New terms were imported: the Localize components show them (the language is the same).
+        /// </summary>
+        internal static event OnLocalizeCallback TermsImported;
+
         // Without the resource there are no languages and no terms.
         private static readonly LanguageSource NoSource = new LanguageSource();
 
@@ -81,6 +86,12 @@ namespace I2.Loc
         {
             _currentLanguage = null;
             OnLocalizeEvent = null;
+            TermsImported = null;
+        }
+
+        internal static void RaiseTermsImported()
+        {
+            TermsImported?.Invoke();
         }
 
         internal static void LocalizeAll()

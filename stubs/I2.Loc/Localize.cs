@@ -23,12 +23,14 @@ namespace I2.Loc
         private void OnEnable()
         {
             LocalizationManager.OnLocalizeEvent += OnLocalize;
+            LocalizationManager.TermsImported += OnLocalize;
             OnLocalize();
         }
 
         private void OnDisable()
         {
             LocalizationManager.OnLocalizeEvent -= OnLocalize;
+            LocalizationManager.TermsImported -= OnLocalize;
         }
 
         /// <summary>
