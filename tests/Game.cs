@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Assets.Scripts;
 using Player;
 using UnityEngine;
 
@@ -29,6 +30,25 @@ namespace Tests
             Console.SetOut(output);
             Program.Start(dataPath ?? NewSession(platform), platform);
             return output;
+        }
+
+        /// <summary>
+        /// Profiles without the scene, on the shipped pools, with "Ann" created and current.
+        /// </summary>
+        public static UserProfiles CreateProfile(GameState gameState)
+        {
+            var gameObject = new GameObject("UserProfiles");
+            gameObject.SetActive(false);
+            var userProfiles = gameObject.AddComponent<UserProfiles>();
+            userProfiles.URP = Resources.Load<UserRanksPool>("UserRanksPool");
+            userProfiles.GameState = gameState;
+            userProfiles.QuestionsPool = Resources.Load<QuestionsPool>("QuestionsPool");
+            userProfiles.QuestionsPoolFrench = Resources.Load<QuestionsPool>("QuestionsPoolFrench");
+            userProfiles.QuestionsPoolGerman = Resources.Load<QuestionsPool>("QuestionsPoolGerman");
+            gameObject.SetActive(true);
+            PlayerLoop.Step();
+            userProfiles.CreateNew("Ann", UserProfiles.All[0]);
+            return userProfiles;
         }
 
         /// <summary>

@@ -1,4 +1,7 @@
+using System;
 using System.IO;
+using System.Linq;
+using Assets.Scripts.Utils.GameEvents;
 using Assets.Scripts;
 using Assets.Scripts.Managers;
 using UnityEngine;
@@ -27,6 +30,25 @@ namespace Tests
             Assert.True(loaded.LanguageWasChanged);
             Assert.Equal(0.25f, loaded.MusicVolume);
             Assert.Equal(0.75f, loaded.SoundsVolume);
+        }
+
+        [Fact]
+        public void Events_RunOnTheSubscribersNextUpdateAndNoLongerOnceItIsDestroyed()
+        {
+            Game.NewSession();
+            var output = new StringWriter();
+            Console.SetOut(output);
+            var analytics = new GameObject("AnalyticsManager").AddComponent<AnalyticsManager>();
+
+            MetagameEvents.TryPurchaseSubscription.Publish(GameEventArgs.Empty);
+            Assert.DoesNotContain("TryMonthClicked", output.ToString());
+            PlayerLoop.Step();
+            Assert.Contains("TryMonthClicked", output.ToString());
+
+            UnityEngine.Object.Destroy(analytics.gameObject);
+            MetagameEvents.TryPurchaseSubscription.Publish(GameEventArgs.Empty);
+            PlayerLoop.Step();
+            Assert.Single(output.ToString().Split("TryMonthClicked").Skip(1));
         }
     }
 }

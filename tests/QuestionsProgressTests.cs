@@ -14,7 +14,7 @@ namespace Tests
     public class QuestionsProgressTests
     {
         [Fact]
-        public void Progress_IsWrittenToTheProfileFileAndReadBackByANewPool()
+        public void Job19_ProgressStorage_IsWrittenToTheProfileFileAndReadBackByANewPool()
         {
             var dataPath = Game.NewSession();
 
@@ -28,7 +28,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Progress_GoesToPreferencesWhereTheDataFolderCannotBeWritten()
+        public void Job19_ProgressStorage_GoesToPreferencesWhereTheDataFolderCannotBeWritten()
         {
             var dataPath = Game.NewSession();
             var sdCard = typeof(GameStorage).GetField("_isUseAndroidSdCard", BindingFlags.NonPublic | BindingFlags.Static);
@@ -47,20 +47,10 @@ namespace Tests
         }
 
         [Fact]
-        public void TestDataManager_MarksEveryQuestionAndRestoresTheStoredStates()
+        public void Job18_DebugPanel_TestDataManagerMarksEveryQuestionAndRestoresTheStoredStates()
         {
             Game.NewSession();
-            var gameObject = new GameObject("UserProfiles");
-            gameObject.SetActive(false);
-            var userProfiles = gameObject.AddComponent<UserProfiles>();
-            userProfiles.URP = Resources.Load<UserRanksPool>("UserRanksPool");
-            userProfiles.GameState = new GameObject("GameState").AddComponent<GameState>();
-            userProfiles.QuestionsPool = Resources.Load<QuestionsPool>("QuestionsPool");
-            userProfiles.QuestionsPoolFrench = Resources.Load<QuestionsPool>("QuestionsPoolFrench");
-            userProfiles.QuestionsPoolGerman = Resources.Load<QuestionsPool>("QuestionsPoolGerman");
-            gameObject.SetActive(true);
-            PlayerLoop.Step();
-            userProfiles.CreateNew("Ann", UserProfiles.All[0]);
+            Game.CreateProfile(new GameObject("GameState").AddComponent<GameState>());
             var pool = UserProfiles.Current.UserQuestionsPool;
             pool.Questions.Values.First().AnswerState = AnswerState.Correct;
             var before = pool.Questions.Values.Select(a => a.AnswerState).ToList();

@@ -276,18 +276,7 @@ namespace Tests
             gameState.CurrentLanguage = language;
             new GameObject("NavigationPathManager").AddComponent<NavigationPathManager>();
             new GameObject("FreeDailyLessonManager").AddComponent<FreeDailyLessonManager>();
-            var gameObject = new GameObject("UserProfiles");
-            gameObject.SetActive(false);
-            var userProfiles = gameObject.AddComponent<UserProfiles>();
-            userProfiles.URP = Resources.Load<UserRanksPool>("UserRanksPool");
-            userProfiles.GameState = gameState;
-            userProfiles.QuestionsPool = Resources.Load<QuestionsPool>("QuestionsPool");
-            userProfiles.QuestionsPoolFrench = Resources.Load<QuestionsPool>("QuestionsPoolFrench");
-            userProfiles.QuestionsPoolGerman = Resources.Load<QuestionsPool>("QuestionsPoolGerman");
-            gameObject.SetActive(true);
-            PlayerLoop.Step();
-            userProfiles.CreateNew("Ann", UserProfiles.All[0]);
-            return userProfiles;
+            return Game.CreateProfile(gameState);
         }
 
         private static void Answer(Lesson lesson, bool correct)

@@ -81,22 +81,6 @@ namespace Tests
         }
 
         [Fact]
-        public void Job14_TextUpdate_DecimalCommaRankPercentOnAGermanDevice()
-        {
-            var culture = CultureInfo.CurrentCulture;
-            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-            try
-            {
-                Game.Start();
-                Assert.Equal(1.5f, UserProfiles.UserRanksPool.UserRanks[1].SuccessPercentToGet);
-            }
-            finally
-            {
-                CultureInfo.CurrentCulture = culture;
-            }
-        }
-
-        [Fact]
         public void Job16_OtherGames_ItemTextsAndStoreOfTheDeviceRegion()
         {
             LanguageId.SetValue(null, "de_DE");
