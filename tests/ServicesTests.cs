@@ -50,7 +50,7 @@ namespace Tests
 
             Game.Run("tap StartGameView.OnStartGame", "wait 35", "tap DebugManager.Set10Question", "tap StartGameView.OnStartGame");
             Game.Run("tap QuestionView.SelectAnswer " + Correct(), "wait 4", "tap NewRankView.Continue", "tap AudioManager.PlayButtonClick");
-            Logged(output, new[] { "WrongAnswer", "KQUnchanged", "TimeUp", "CorrectAnswer", "KQUp", "Audio", "ButtonClick" }.Select(a => $"SoundsAudioSource: play once {a}Clip at volume {0.5:F2}").ToArray());
+            Logged(output, new[] { "WrongAnswer", "KQUnchanged", "TimeUp", "CorrectAnswer", "KQUp", "Audio", "ButtonClick" }.Select(a => $"SoundsAudioSource: play once {a}Clip at volume 0.50").ToArray());
         }
 
         [Fact]
