@@ -72,6 +72,12 @@ namespace Player
             var methodName = target.Substring(target.LastIndexOf('.') + 1);
             var component = Find(objectName).GetComponents<MonoBehaviour>().First(a => a.GetType().GetMethod(methodName) != null);
             var method = component.GetType().GetMethod(methodName);
+            if (component is ViewBase view ? !view.IsActive : !component.gameObject.activeInHierarchy)
+            {
+                Console.WriteLine(objectName + " is not on screen");
+                return;
+            }
+
             var args = method.GetParameters().Select(a => Parse(a.ParameterType, argument)).ToArray();
             try
             {
@@ -102,6 +108,12 @@ namespace Player
             var fieldName = target.Substring(target.LastIndexOf('.') + 1);
             var component = Find(objectName).GetComponents<MonoBehaviour>().First(a => a.GetType().GetField(fieldName) != null);
             var inputField = (InputField)component.GetType().GetField(fieldName).GetValue(component);
+            if (!inputField.gameObject.activeInHierarchy)
+            {
+                Console.WriteLine(target + " is not on screen");
+                return;
+            }
+
             inputField.ActivateInputField();
             PlayerLoop.Step();
             inputField.text = text;

@@ -215,6 +215,12 @@ namespace Player
             profiles.InputField.onValueChanged.AddListener(profiles.OnInputTextValueChanged);
             profiles.InputField.onEndEdit.AddListener(_ => profiles.OnInputTextEnter());
 
+            var trainer = Get<KnowledgeTrainerView>();
+            foreach (var category in CategoryUtils.GetAll())
+            {
+                trainer.Headlines[(int)category].gameObject.AddComponent<Localize>().SetTerm(LocTerms.GetTerm(category));
+            }
+
             var options = Get<OptionsView>();
             options.MusicSlider.onValueChanged.AddListener(options.OnMusicVolumeChanged);
             options.SoundsSlider.onValueChanged.AddListener(options.OnSoundsVolumeChanged);
