@@ -63,18 +63,30 @@ namespace Player
         }
 
         /// <summary>
+        /// The component of the scene object named before the last '.' of "Object.Member" whose
+        /// type has that member.
+        /// </summary>
+        private static MonoBehaviour Resolve(string target, Func<Type, bool> hasMember)
+        {
+            return Find(target.Substring(0, target.LastIndexOf('.'))).GetComponents<MonoBehaviour>().First(a => hasMember(a.GetType()));
+        }
+
+        private static string Member(string target)
+        {
+            return target.Substring(target.LastIndexOf('.') + 1);
+        }
+
+        /// <summary>
         /// A click on a button wired to that handler, with its argument: a number, a text or the
         /// name of a scene object.
         /// </summary>
         private static void Tap(string target, string argument)
         {
-            var objectName = target.Substring(0, target.LastIndexOf('.'));
-            var methodName = target.Substring(target.LastIndexOf('.') + 1);
-            var component = Find(objectName).GetComponents<MonoBehaviour>().First(a => a.GetType().GetMethod(methodName) != null);
-            var method = component.GetType().GetMethod(methodName);
+            var component = Resolve(target, a => a.GetMethod(Member(target)) != null);
+            var method = component.GetType().GetMethod(Member(target));
             if (component is ViewBase view ? !view.IsActive : !component.gameObject.activeInHierarchy)
             {
-                Console.WriteLine(objectName + " is not on screen");
+                Console.WriteLine(component.gameObject.name + " is not on screen");
                 return;
             }
 
@@ -104,10 +116,8 @@ namespace Player
         /// </summary>
         private static void Type(string target, string text)
         {
-            var objectName = target.Substring(0, target.LastIndexOf('.'));
-            var fieldName = target.Substring(target.LastIndexOf('.') + 1);
-            var component = Find(objectName).GetComponents<MonoBehaviour>().First(a => a.GetType().GetField(fieldName) != null);
-            var inputField = (InputField)component.GetType().GetField(fieldName).GetValue(component);
+            var component = Resolve(target, a => a.GetField(Member(target)) != null);
+            var inputField = (InputField)component.GetType().GetField(Member(target)).GetValue(component);
             if (!inputField.gameObject.activeInHierarchy)
             {
                 Console.WriteLine(target + " is not on screen");

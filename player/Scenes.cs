@@ -29,7 +29,7 @@ namespace Player
         /// </summary>
         private static readonly Dictionary<string, int> Counts = new Dictionary<string, int>
         {
-            { "Categories", 10 }, { "CheckMarks", 10 }, { "Headlines", 10 }, { "Messages", 10 }, { "Icons", 10 },
+            { "Categories", 10 }, { "CheckMarks", 10 }, { "Headlines", 10 }, { "Messages", 10 },
             { "Difficulties", 5 }, { "AnswersTextComponents", 4 }, { "Buttons", 4 },
             { "ButtonsBackgrounds", 4 }, { "ProfileAnimators", 3 }, { "ButtonsTexts", 3 },
             { "LocalizationSprites", 3 }, { "ButtonCanvasGroups", 3 }, { "MusicOnOffSprites", 2 },
@@ -263,14 +263,19 @@ namespace Player
 
         private static T Placeholder<T>(string name, Transform parent) where T : Component
         {
+            return (T)Placeholder(typeof(T), name, parent);
+        }
+
+        private static Component Placeholder(Type type, string name, Transform parent)
+        {
             var gameObject = new GameObject(name);
             gameObject.transform.SetParent(parent);
-            if (typeof(T) == typeof(Localize))
+            if (type == typeof(Localize))
             {
                 gameObject.AddComponent<Text>();
             }
 
-            return typeof(Transform).IsAssignableFrom(typeof(T)) ? (T)(object)gameObject.transform : gameObject.AddComponent<T>();
+            return typeof(Transform).IsAssignableFrom(type) ? gameObject.transform : gameObject.AddComponent(type);
         }
 
         /// <summary>
@@ -339,8 +344,7 @@ namespace Player
 
             if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
             {
-                var method = typeof(Scenes).GetMethod(nameof(Placeholder), BindingFlags.NonPublic | BindingFlags.Static).MakeGenericMethod(type);
-                return method.Invoke(null, new object[] { name, parent });
+                return Placeholder(type, name, parent);
             }
 
             if (type == typeof(Sprite) || type == typeof(AudioClip))

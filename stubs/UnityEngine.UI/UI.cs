@@ -16,7 +16,10 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
-            _listeners.ToArray().ToList().ForEach(a => a());
+            foreach (var listener in _listeners.ToArray())
+            {
+                listener();
+            }
         }
     }
 
@@ -35,14 +38,6 @@ namespace UnityEngine.Events
             {
                 listener(value);
             }
-        }
-    }
-
-    internal static class ListExtensions
-    {
-        public static List<T> ToList<T>(this T[] items)
-        {
-            return new List<T>(items);
         }
     }
 }

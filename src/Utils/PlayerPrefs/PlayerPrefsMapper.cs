@@ -18,9 +18,10 @@ namespace Assets.Scripts.Utils.PlayerPrefs
 
         public static void Save(object entity)
         {
+            var keyPrefix = GetKeyPrefix(entity);
             foreach (var member in GetFields(entity.GetType()))
             {
-                UnityEngine.PlayerPrefs.SetString(GetKey(entity, member), ToText(member.GetValue<object>(entity)));
+                UnityEngine.PlayerPrefs.SetString(keyPrefix + member.GetName(), ToText(member.GetValue<object>(entity)));
             }
 
             UnityEngine.PlayerPrefs.Save();
@@ -28,9 +29,10 @@ namespace Assets.Scripts.Utils.PlayerPrefs
 
         public static void Load(object entity)
         {
+            var keyPrefix = GetKeyPrefix(entity);
             foreach (var member in GetFields(entity.GetType()))
             {
-                var key = GetKey(entity, member);
+                var key = keyPrefix + member.GetName();
                 if (UnityEngine.PlayerPrefs.HasKey(key))
                 {
                     member.SetValue(entity, FromText(UnityEngine.PlayerPrefs.GetString(key), member.GetMemberInfoType()));
@@ -48,19 +50,23 @@ namespace Assets.Scripts.Utils.PlayerPrefs
 
         public static void Delete(object entity)
         {
+            var keyPrefix = GetKeyPrefix(entity);
             foreach (var member in GetFields(entity.GetType()))
             {
-                UnityEngine.PlayerPrefs.DeleteKey(GetKey(entity, member));
+                UnityEngine.PlayerPrefs.DeleteKey(keyPrefix + member.GetName());
             }
 
             UnityEngine.PlayerPrefs.Save();
         }
 
-        private static string GetKey(object entity, DataMemberInfo member)
+        /// <summary>
+        /// "__entity.&lt;type name&gt;.&lt;id&gt;.", the start of each member's key.
+        /// </summary>
+        private static string GetKeyPrefix(object entity)
         {
             var idMember = GetIdMember(entity.GetType());
             var id = idMember != null ? idMember.GetValue<object>(entity) : "__single";
-            return string.Format("__entity.{0}.{1}.{2}", entity.GetType().Name, id, member.GetName());
+            return string.Format("__entity.{0}.{1}.", entity.GetType().Name, id);
         }
 
         private static IEnumerable<DataMemberInfo> GetFields(Type type)
