@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using Assets.Scripts;
 using Assets.Scripts.Managers;
 using Assets.Scripts.Views;
@@ -215,15 +214,14 @@ namespace Tests
 
         private static void InEnglish(Action test)
         {
-            var languageId = typeof(LanguageHelper).GetField("_languageId", BindingFlags.NonPublic | BindingFlags.Static);
-            languageId.SetValue(null, "en_US");
+            Game.SetDeviceLocale("en_US");
             try
             {
                 test();
             }
             finally
             {
-                languageId.SetValue(null, null);
+                Game.SetDeviceLocale(null);
             }
         }
 

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Assets.Scripts;
+using Assets.Scripts.Managers;
 using Player;
 using UnityEngine;
 
@@ -30,6 +32,14 @@ namespace Tests
             Console.SetOut(output);
             Program.Start(dataPath ?? NewSession(platform), platform);
             return output;
+        }
+
+        /// <summary>
+        /// The device's locale id as LanguageHelper reads it ("de_DE"); null reads the machine's again.
+        /// </summary>
+        public static void SetDeviceLocale(string languageId)
+        {
+            typeof(LanguageHelper).GetField("_languageId", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, languageId);
         }
 
         /// <summary>

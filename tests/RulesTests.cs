@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Assets.Scripts;
 using Assets.Scripts.Managers;
 using Assets.Scripts.Utils.GameEvents;
@@ -17,7 +16,6 @@ namespace Tests
     [Collection("Game")]
     public class RulesTests
     {
-        private static readonly FieldInfo LanguageId = typeof(LanguageHelper).GetField("_languageId", BindingFlags.NonPublic | BindingFlags.Static);
 
         private static string Strings
         {
@@ -95,11 +93,11 @@ namespace Tests
             questions.Questions[9].AnswerState = AnswerState.Wrong;
             try
             {
-                LanguageId.SetValue(null, "de_DE");
+                Game.SetDeviceLocale("de_DE");
                 Assert.Equal(new[] { 5 }, Picks(questions, LessonType.Standart, 1));
-                LanguageId.SetValue(null, "en_GB");
+                Game.SetDeviceLocale("en_GB");
                 Assert.Equal(new[] { 4 }, Picks(questions, LessonType.Standart, 1));
-                LanguageId.SetValue(null, "fr_FR");
+                Game.SetDeviceLocale("fr_FR");
                 Assert.Equal(new[] { 2 }, Picks(questions, LessonType.Standart, 1));
 
                 gameState.HasSubscription = true;
@@ -114,7 +112,7 @@ namespace Tests
             }
             finally
             {
-                LanguageId.SetValue(null, null);
+                Game.SetDeviceLocale(null);
             }
         }
 
@@ -237,15 +235,15 @@ namespace Tests
             manager.LoadRegionLinks(Links.Replace("DEFAULT", "us"));
             try
             {
-                LanguageId.SetValue(null, "en_GB");
+                Game.SetDeviceLocale("en_GB");
                 var british = manager.GetIOSApplicationUrl("quiz");
-                LanguageId.SetValue(null, "it_IT");
+                Game.SetDeviceLocale("it_IT");
                 Assert.Equal(new[] { "https://x/gb", "https://x/us", string.Empty },
                     new[] { british, manager.GetIOSApplicationUrl("quiz"), manager.GetIOSApplicationUrl("other") });
             }
             finally
             {
-                LanguageId.SetValue(null, null);
+                Game.SetDeviceLocale(null);
             }
         }
 

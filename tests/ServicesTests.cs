@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Threading.Tasks;
 using Assets.Scripts;
 using Assets.Scripts.Managers;
@@ -24,11 +23,10 @@ namespace Tests
     {
         private const string Ann = "type GetPlayerNameView.InputField ann";
 
-        private static readonly FieldInfo LanguageId = typeof(LanguageHelper).GetField("_languageId", BindingFlags.NonPublic | BindingFlags.Static);
 
-        public ServicesTests() => LanguageId.SetValue(null, "en_US");
+        public ServicesTests() => Game.SetDeviceLocale("en_US");
 
-        public void Dispose() => LanguageId.SetValue(null, null);
+        public void Dispose() => Game.SetDeviceLocale(null);
 
         [Fact]
         public void Job13_Audio_MusicCrossFadesAndSoundsAtTheOptionsVolume()
@@ -83,7 +81,7 @@ namespace Tests
         [Fact]
         public void Job16_OtherGames_ItemTextsAndStoreOfTheDeviceRegion()
         {
-            LanguageId.SetValue(null, "de_DE");
+            Game.SetDeviceLocale("de_DE");
             var output = Game.Start();
             Game.Run(Ann, "tap MainMenuView.OnGoToOtherGamesView", "tap OtherGamesView.OpenProduct OtherGameItem.mathtrainer");
 

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using Assets.Scripts;
 using Assets.Scripts.Managers;
@@ -16,7 +15,6 @@ namespace Tests
     [Collection("Game")]
     public class StartTests
     {
-        private static readonly FieldInfo DeviceLanguageId = typeof(LanguageHelper).GetField("_languageId", BindingFlags.NonPublic | BindingFlags.Static);
 
         [Fact]
         public void Job01_StartUp_SavedLanguageWinsOverTheDeviceAndDefaultFilesAreCopiedOnce()
@@ -228,14 +226,14 @@ namespace Tests
 
         private static void OnDevice(string languageId, Action test)
         {
-            DeviceLanguageId.SetValue(null, languageId);
+            Game.SetDeviceLocale(languageId);
             try
             {
                 test();
             }
             finally
             {
-                DeviceLanguageId.SetValue(null, null);
+                Game.SetDeviceLocale(null);
             }
         }
     }

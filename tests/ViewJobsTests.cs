@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Assets.Scripts;
 using Assets.Scripts.Managers;
 using Assets.Scripts.Views;
@@ -15,19 +14,18 @@ namespace Tests
     [Collection("Game")]
     public class ViewJobsTests : IDisposable
     {
-        private static readonly FieldInfo LanguageId = typeof(LanguageHelper).GetField("_languageId", BindingFlags.NonPublic | BindingFlags.Static);
 
         private const string Ann = "type GetPlayerNameView.InputField ann";
         private static readonly string[] ToProfiles = { Ann, "tap MainMenuView.OnGoToOptionsView", "tap OptionsView.OnGoToProfilesView" };
 
         public ViewJobsTests()
         {
-            LanguageId.SetValue(null, "en_US");
+            Game.SetDeviceLocale("en_US");
         }
 
         public void Dispose()
         {
-            LanguageId.SetValue(null, null);
+            Game.SetDeviceLocale(null);
         }
 
         [Fact]
@@ -123,7 +121,7 @@ namespace Tests
         [Fact]
         public void Job08_Options_StarRatingOnIOSOffersMailOrTheStore()
         {
-            LanguageId.SetValue(null, "en_GB");
+            Game.SetDeviceLocale("en_GB");
             var output = Game.Start(RuntimePlatform.IPhonePlayer);
             Game.Run(Ann, "tap MainMenuView.OnGoToOptionsView");
             var options = Scenes.Get<OptionsView>();
