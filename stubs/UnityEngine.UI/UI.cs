@@ -145,7 +145,6 @@ namespace UnityEngine.UI
 
     public struct ColorBlock
     {
-        public Color normalColor;
         public Color pressedColor;
     }
 
@@ -153,7 +152,7 @@ namespace UnityEngine.UI
     {
         public bool interactable { get; set; } = true;
 
-        public ColorBlock colors { get; set; } = new ColorBlock { normalColor = Color.white, pressedColor = new Color(0.78f, 0.78f, 0.78f) };
+        public ColorBlock colors { get; set; } = new ColorBlock { pressedColor = new Color(0.78f, 0.78f, 0.78f) };
     }
 
     public class Button : Selectable

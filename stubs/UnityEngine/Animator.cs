@@ -42,11 +42,6 @@ namespace UnityEngine
             _bools[name] = value;
         }
 
-        public bool GetBool(string name)
-        {
-            return _bools.TryGetValue(name, out var value) && value;
-        }
-
         public void SetTrigger(string name)
         {
             _triggers.Add(name);

@@ -10,11 +10,8 @@ namespace UnityEngine
 
         public float volume { get; set; } = 1;
 
-        public bool isPlaying { get; private set; }
-
         public void Play()
         {
-            isPlaying = true;
             Console.WriteLine($"AudioSource {name}: play {clip?.name ?? "nothing"} at volume {volume.ToString("F2", CultureInfo.InvariantCulture)}");
         }
 

@@ -33,12 +33,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        private static System.Random _random = new System.Random();
-
-        public static void InitState(int seed)
-        {
-            _random = new System.Random(seed);
-        }
+        private static readonly System.Random _random = new System.Random();
 
         /// <summary>
         /// A whole number from min up to but not including max.

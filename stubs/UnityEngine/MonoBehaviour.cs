@@ -131,11 +131,6 @@ namespace UnityEngine
             return coroutine;
         }
 
-        public void StopAllCoroutines()
-        {
-            PlayerLoop.Coroutines.RemoveAll(a => a.Owner == this);
-        }
-
         #endregion
 
         #region Invoke

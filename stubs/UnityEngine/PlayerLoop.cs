@@ -156,12 +156,5 @@ namespace UnityEngine
         public static float time { get; internal set; }
 
         public static int frameCount { get; internal set; }
-
-        public static float deltaTime
-        {
-            get { return PlayerLoop.FrameStep; }
-        }
-
-        public static float timeScale { get; set; } = 1;
     }
 }
