@@ -3,6 +3,7 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using Assets.Scripts;
 using Assets.Scripts.Views;
 using UnityEngine;
 using UnityEngine.UI;
@@ -24,10 +25,24 @@ namespace Player
             switch (parts[0])
             {
                 case "tap":
-                    Tap(parts[1], argument);
-                    break;
                 case "type":
-                    Type(parts[1], argument ?? string.Empty);
+                    try
+                    {
+                        if (parts[0] == "tap")
+                        {
+                            Tap(parts[1], argument);
+                        }
+                        else
+                        {
+                            Type(parts[1], argument ?? string.Empty);
+                        }
+                    }
+                    catch (Exception e) when (!(e is TargetInvocationException))
+                    {
+                        Console.WriteLine("Unknown object, handler or argument in \"" + line.Trim() + "\": " + e.Message);
+                        return true;
+                    }
+
                     break;
                 case "wait":
                     PlayerLoop.Run(float.Parse(parts[1], CultureInfo.InvariantCulture));
@@ -68,7 +83,8 @@ namespace Player
         /// </summary>
         private static MonoBehaviour Resolve(string target, Func<Type, bool> hasMember)
         {
-            return Find(target.Substring(0, target.LastIndexOf('.'))).GetComponents<MonoBehaviour>().First(a => hasMember(a.GetType()));
+            return Find(target.Substring(0, target.LastIndexOf('.'))).GetComponents<MonoBehaviour>().FirstOrDefault(a => hasMember(a.GetType()))
+                ?? throw new ArgumentException("No handler " + target);
         }
 
         private static string Member(string target)
@@ -78,19 +94,25 @@ namespace Player
 
         /// <summary>
         /// A click on a button wired to that handler, with its argument: a number, a text or the
-        /// name of a scene object.
+        /// name of a scene object. Only a shown view, popup or part of the canvas takes it, and
+        /// not while the handler's button is hidden or off; the button's own listeners and the
+        /// click sound come first.
         /// </summary>
         private static void Tap(string target, string argument)
         {
             var component = Resolve(target, a => a.GetMethod(Member(target)) != null);
             var method = component.GetType().GetMethod(Member(target));
-            if (component is ViewBase view ? !view.IsActive : !component.gameObject.activeInHierarchy)
+            var args = method.GetParameters().Select(a => Parse(a.ParameterType, argument)).ToArray();
+            var button = Scenes.Buttons.TryGetValue(component.GetType().Name + "." + method.Name, out var buttonOf) ? buttonOf(argument) : null;
+            var refusal = Refusal(component, button);
+            if (refusal != null)
             {
-                Console.WriteLine(component.gameObject.name + " is not on screen");
+                Console.WriteLine("Tap refused: " + target + refusal);
                 return;
             }
 
-            var args = method.GetParameters().Select(a => Parse(a.ParameterType, argument)).ToArray();
+            button?.GetComponent<Button>()?.onClick.Invoke();
+            Scenes.Get<AudioManager>().PlayButtonClick();
             try
             {
                 method.Invoke(component, args);
@@ -99,6 +121,34 @@ namespace Player
             {
                 Debug.LogException(e.InnerException);
             }
+        }
+
+        /// <summary>
+        /// Why a user can't click there, or null.
+        /// </summary>
+        private static string Refusal(MonoBehaviour component, GameObject button)
+        {
+            if (!IsOnCanvas(component.transform))
+            {
+                return " is no button";
+            }
+
+            if (component is ViewBase view ? !view.IsActive : !((component as RateGamePopup)?.Content ?? component.gameObject).activeInHierarchy)
+            {
+                return " is not on screen";
+            }
+
+            if (button != null && !button.activeInHierarchy)
+            {
+                return ": " + button.name + " is hidden";
+            }
+
+            return button?.GetComponent<Selectable>()?.interactable == false ? ": " + button.name + " is off" : null;
+        }
+
+        private static bool IsOnCanvas(Transform transform)
+        {
+            return transform != null && (transform == Scenes.Canvas || IsOnCanvas(transform.parent));
         }
 
         private static object Parse(Type type, string text)

@@ -56,9 +56,16 @@ namespace Player
             { "StartupManager.MemorySize", 1024 }, { "LocalizedImages.Title", "Logo" }
         };
 
+        /// <summary>
+        /// The button that a handler is wired to, by "Type.Handler", for the tap's argument.
+        /// </summary>
+        public static readonly Dictionary<string, Func<string, GameObject>> Buttons = new Dictionary<string, Func<string, GameObject>>();
+
         private static readonly Dictionary<Type, Component> SceneObjects = new Dictionary<Type, Component>();
         private static readonly List<Component> Created = new List<Component>();
         private static readonly Dictionary<string, Object> Assets = new Dictionary<string, Object>();
+
+        public static Transform Canvas { get; private set; }
 
         public static void Register()
         {
@@ -94,6 +101,7 @@ namespace Player
 
             var canvas = new GameObject("Canvas");
             canvas.transform.SetParent(root.transform);
+            Canvas = canvas.transform;
             foreach (var type in typeof(ViewBase).Assembly.GetTypes().Where(a => a.IsSubclassOf(typeof(ViewBase))).OrderBy(a => a.Name))
             {
                 var view = (ViewBase)Create(type, type.Name, canvas.transform);
@@ -102,10 +110,17 @@ namespace Player
                 view.BackgroundMusic = Blank<AudioClip>(view is QuestionView || view is StartGameView ? "GameMusic" : "MenuMusic");
             }
 
-            foreach (var type in new[] { typeof(RateGamePopup), typeof(ConfirmationPopup), typeof(NotificationPopup), typeof(DebugManager), typeof(TestDataManager) })
+            foreach (var type in new[] { typeof(RateGamePopup), typeof(ConfirmationPopup), typeof(NotificationPopup) })
             {
                 Create(type, type.Name, canvas.transform);
             }
+
+            // A release build's scene holds the debug panel switched off.
+            var debugPanel = new GameObject("DebugPanel");
+            debugPanel.transform.SetParent(canvas.transform);
+            debugPanel.SetActive(false);
+            Create(typeof(DebugManager), nameof(DebugManager), debugPanel.transform);
+            Create(typeof(TestDataManager), nameof(TestDataManager), debugPanel.transform);
 
             BuildParts(canvas.transform);
             foreach (var component in Created.ToArray())
@@ -114,10 +129,12 @@ namespace Player
             }
 
             Wire();
+            var audio = Get<AudioManager>();
+            audio.TenseAudioSource.clip = Blank<AudioClip>("TenseSound");
+            audio.TenseAudioSource.gameObject.SetActive(false);
             root.SetActive(true);
             Get<ConfirmationPopup>().gameObject.SetActive(false);
             Get<NotificationPopup>().gameObject.SetActive(false);
-            Get<AudioManager>().TenseAudioSource.gameObject.SetActive(false);
             Console.WriteLine("== SplashScreenView ==");
         }
 
@@ -130,19 +147,24 @@ namespace Player
 
             var questionView = Get<QuestionView>();
             questionView.QuestionTimer = Create<QuestionTimer>("QuestionTimer", questionView.Content.transform);
+            Buttons["QuestionView.SelectAnswer"] = a => questionView.Buttons[int.Parse(a)].gameObject;
+            Buttons["StartGameView.OnStartGame"] = _ => Get<StartGameView>().StartButton;
 
             var profilesView = Get<ProfilesView>();
-            var languageSelect = Create<LanguageSelectControl>("LanguageSelectControl", profilesView.Content.transform);
+            var languageSelect = Create<LanguageSelectControl>("LanguageSelectControl", PlatformOnly("LanguageButtons", profilesView.Content.transform, RuntimePlatform.Android));
             languageSelect.LanguageButtons = Enum.GetValues(typeof(LanguageEnum)).Cast<LanguageEnum>().Select(language =>
             {
                 var button = Create<LanguageButton>("LanguageButton." + language, languageSelect.transform);
                 button.Language = language;
                 return button;
             }).ToList();
-            var editMode = Create<ProfilesViewEditMode>("ProfilesViewEditMode", profilesView.Content.transform);
+            var editMode = Create<ProfilesViewEditMode>("ProfilesViewEditMode", PlatformOnly("EditMode", profilesView.Content.transform, RuntimePlatform.IPhonePlayer));
+            editMode.BackButton = Placeholder<Button>("BackButton", profilesView.Content.transform);
             editMode.InputField = profilesView.InputField = Placeholder<InputField>("InputField", profilesView.Content.transform);
             editMode.DeleteButton = profilesView.DeleteButton = Placeholder<Button>("DeleteButton", profilesView.Content.transform);
             editMode.ViewAnimator = profilesView.Animator = Placeholder<Animator>("Animator", profilesView.Content.transform);
+            Buttons["ProfilesView.OnDeleteProfile"] = _ => profilesView.DeleteButton.gameObject;
+            Buttons["ProfilesView.OnGoToOptions"] = _ => editMode.BackButton.gameObject;
 
             var trainer = Get<KnowledgeTrainerView>();
             trainer.Icons = CategoryUtils.GetAll().Select(category =>
@@ -154,6 +176,7 @@ namespace Player
                 icon.gameObject.AddComponent<KTButton>().Type = KTButtonType.ImproveKnowledge;
                 return icon;
             }).ToArray();
+            Buttons["KnowledgeTrainerView.OnCategorySelected"] = a => trainer.Icons[int.Parse(a)].gameObject;
 
             var otherGames = Get<OtherGamesView>();
             Get<DownloadManager>().OtherGameItems = new[] { "mathtrainer", "wordtrainer" }.Select(id =>
@@ -179,19 +202,22 @@ namespace Player
             startButton.AddComponent<Animator>();
             startButton.AddComponent<KTButton>();
             Create<RippleEffect>("RippleEffect", startButton.transform);
+            Buttons["MainMenuView.OnStartGame"] = _ => startButton;
             Create<LocalizedImages>("LocalizedImages", mainMenu.Content.transform);
             Create<EmptyGraphic>("EmptyGraphic", Get<GetPlayerNameView>().Content.transform);
 
             // The star rating and its feedback panel are there on iOS only.
             var options = Get<OptionsView>();
-            var starRating = Create<PlatformDependUI>("StarRating", options.Content.transform);
-            starRating.Platforms = new List<RuntimePlatform> { RuntimePlatform.IPhonePlayer };
-            options.Stars = Enumerable.Range(0, 5).Select(i => Placeholder<Transform>("Star" + i, starRating.transform).gameObject).ToArray();
-            options.FeedbackAnimator = Placeholder<Animator>("FeedbackAnimator", options.Content.transform);
+            var starRating = PlatformOnly("StarRating", options.Content.transform, RuntimePlatform.IPhonePlayer);
+            options.Stars = Enumerable.Range(0, 5).Select(i => Placeholder<Transform>("Star" + i, starRating).gameObject).ToArray();
+            options.FeedbackAnimator = Placeholder<Animator>("FeedbackAnimator", starRating);
             var feedback = options.FeedbackAnimator.transform;
             options.RateMessages = Enumerable.Range(0, 3).Select(i => Placeholder<Transform>("RateMessage" + i, feedback).gameObject).ToList();
             options.EmailButton = Placeholder<Button>("EmailButton", feedback).gameObject;
             options.RateButton = Placeholder<Button>("RateButton", feedback).gameObject;
+            Buttons["OptionsView.OnStarSelected"] = _ => starRating.gameObject;
+            Buttons["OptionsView.OnEmailCustomerServiceSelected"] = _ => options.EmailButton;
+            Buttons["OptionsView.OnRateApplication"] = _ => options.RateButton;
 
             var debugPanel = Get<DebugManager>();
             debugPanel.BuildTimeStamp = ScriptableObject.CreateInstance<BuildTimeStamp>();
@@ -235,6 +261,16 @@ namespace Player
                 animator.AddState("Out", stateOut);
                 animator.AddState("Hide", stateOut);
             }
+        }
+
+        /// <summary>
+        /// A part of the UI that is there on that platform only.
+        /// </summary>
+        private static Transform PlatformOnly(string name, Transform parent, RuntimePlatform platform)
+        {
+            var part = Create<PlatformDependUI>(name, parent);
+            part.Platforms = new List<RuntimePlatform> { platform };
+            return part.transform;
         }
 
         public static T Get<T>() where T : Component

@@ -35,6 +35,7 @@ namespace Tests
                 Assert.Equal(LessonType.Repeated, UserProfiles.Current.Lesson.Type);
                 Assert.False(Scenes.Get<MainMenuView>().DailyLessonNotification.activeSelf);
 
+                Game.ShowDebugPanel();
                 Game.Run("tap DebugManager.MoveLastFreeLessonDateToYesterday", "quit");
                 Game.Start(dataPath: folder);
                 menu = Scenes.Get<MainMenuView>();
@@ -45,6 +46,7 @@ namespace Tests
                 Assert.Equal("Lesson 21", Scenes.Get<StartGameView>().LessonTextComponent.text);
                 Assert.Equal(LessonType.Standart, UserProfiles.Current.Lesson.Type);
 
+                Game.ShowDebugPanel();
                 Game.Run("tap DebugManager.Set10Question");
                 AnswerCorrectly();
                 Game.Run("tap LessonResultView.OnGoToNextLesson");
@@ -94,6 +96,7 @@ namespace Tests
             {
                 var output = Game.Start(RuntimePlatform.IPhonePlayer);
                 UnityPurchasing.ApprovePurchasesForTest();
+                Game.ShowDebugPanel();
                 Game.Run("type GetPlayerNameView.InputField ann", "tap DebugManager.BuyMonth");
                 Assert.True(Scenes.Get<GameState>().HasSubscription);
 
@@ -104,6 +107,7 @@ namespace Tests
                 Assert.False(Scenes.Get<GameState>().HasSubscription);
                 Assert.Contains("AATKit: CreatePlacement BannerPlacement", output.ToString());
 
+                Game.ShowDebugPanel();
                 Game.Run("tap DebugManager.RestorePurchases");
                 Assert.Contains("Store: restore found nothing", output.ToString());
                 Assert.Contains("IAP. RestorePurchases continuing: True", output.ToString());
@@ -227,6 +231,7 @@ namespace Tests
 
         private static void FinishLesson(int number)
         {
+            Game.ShowDebugPanel();
             Game.Run("tap DebugManager.SetLesson " + number, "tap DebugManager.Set10Question");
             AnswerCorrectly();
         }

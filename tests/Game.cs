@@ -62,6 +62,14 @@ namespace Tests
         }
 
         /// <summary>
+        /// Switches on the debug panel, which the scene holds off as a release build does.
+        /// </summary>
+        public static void ShowDebugPanel()
+        {
+            Scenes.Get<Assets.Scripts.Test.DebugManager>().transform.parent.gameObject.SetActive(true);
+        }
+
+        /// <summary>
         /// Gives the running game these commands, one after the other, as a user would.
         /// </summary>
         public static void Run(params string[] commands)

@@ -32,6 +32,7 @@ namespace Tests
         public void Job13_Audio_MusicCrossFadesAndSoundsAtTheOptionsVolume()
         {
             var output = Game.Start();
+            Game.ShowDebugPanel();
             var audio = Scenes.Get<AudioManager>();
             Game.Run(Ann, "tap MainMenuView.OnGoToOptionsView");
             Scenes.Get<OptionsView>().SoundsSlider.value = 0.5f;
@@ -47,8 +48,9 @@ namespace Tests
             Assert.Equal(0.5f, audio.TenseAudioSource.volume);
 
             Game.Run("tap StartGameView.OnStartGame", "wait 35", "tap DebugManager.Set10Question", "tap StartGameView.OnStartGame");
-            Game.Run("tap QuestionView.SelectAnswer " + Correct(), "wait 4", "tap NewRankView.Continue", "tap AudioManager.PlayButtonClick");
+            Game.Run("tap QuestionView.SelectAnswer " + Correct(), "wait 4", "tap NewRankView.Continue");
             Logged(output, new[] { "WrongAnswer", "KQUnchanged", "TimeUp", "CorrectAnswer", "KQUp", "Audio", "ButtonClick" }.Select(a => $"SoundsAudioSource: play once {a}Clip at volume 0.50").ToArray());
+            Logged(output, "MusicAudioSource1: fade to volume 0.75", "TenseAudioSource: play TenseSound at volume 0.50");
         }
 
         [Fact]
@@ -98,6 +100,7 @@ namespace Tests
             Game.Run(Ann, "quit");
             var dataPath = Application.persistentDataPath;
             var output = Game.Start(dataPath: dataPath);
+            Game.ShowDebugPanel();
             Game.Run("tap DebugManager.BuyMonth");
 
             Logged(first, "Crashlytics: user " + SystemInfo.deviceUniqueIdentifier, "GoogleAnalytics: StartSession", "Facebook: Init");
@@ -109,6 +112,7 @@ namespace Tests
         public void Job18_DebugPanel_SubscriptionAdsLessonRankAndQuality()
         {
             var output = Game.Start();
+            Game.ShowDebugPanel();
             var quality = Scenes.Get<DebugManager>().QualitySettingsText;
             Game.Run(Ann, "tap DebugManager.DoPurchase");
             Assert.True(Scenes.Get<GameState>().HasSubscription);
@@ -140,6 +144,7 @@ namespace Tests
             ripple.OnPointerDown(new PointerEventData());
             Assert.True(ripple.RippleEffectRoot.activeSelf);
 
+            Game.ShowDebugPanel();
             Game.Run("tap SetLanguage.German.ApplyLanguage");
             UnityStopWatch.Run("Lookup", () => Assert.Equal("Lektion starten", ScriptLocalization.Get("main_menu_button_start_game")));
             Assert.Equal("German", LocalizationManager.CurrentLanguage);
@@ -151,6 +156,7 @@ namespace Tests
         public void Job20_SmallParts_LessonResultModeAndTrainerTint()
         {
             Game.Start();
+            Game.ShowDebugPanel();
             Game.Run(Ann, "tap MainMenuView.OnStartGame", "tap DebugManager.Set10Question", "tap StartGameView.OnStartGame");
             var icon = Scenes.Get<KnowledgeTrainerView>().Icons[(int)UserProfiles.Current.Lesson.CurrentQuestion.Category].GetComponent<Button>();
             Game.Run("tap QuestionView.SelectAnswer " + Wrong(), "wait 4");

@@ -100,6 +100,7 @@ namespace Tests
             OnDevice("en_US", () =>
             {
                 var output = Game.Start();
+                Game.ShowDebugPanel();
                 Game.Run("type GetPlayerNameView.InputField ann", "tap MainMenuView.OnStartGame", "tap DebugManager.SetLesson 4", "back");
 
                 var menu = Scenes.Get<MainMenuView>();
@@ -175,6 +176,7 @@ namespace Tests
             OnDevice("en_US", () =>
             {
                 Game.Start();
+                Game.ShowDebugPanel();
                 Game.Run("type GetPlayerNameView.InputField ann", "tap MainMenuView.OnStartGame", "tap DebugManager.SetLesson 3");
                 Answer(true);
                 Answer(false);

@@ -42,6 +42,8 @@ namespace Tests
             Assert.Equal("All questions answered correctly", trainer.Messages[other].text);
             Assert.True(trainer.Icons[(int)category].GetComponent<Button>().interactable);
             Assert.False(trainer.Icons[other].GetComponent<Button>().interactable);
+            Game.Run("tap KnowledgeTrainerView.OnCategorySelected " + other);
+            Assert.True(trainer.IsActive);
 
             Game.Run("tap KnowledgeTrainerView.OnCategorySelected " + (int)category);
             Assert.True(Scenes.Get<StartGameView>().IsActive);
@@ -66,6 +68,7 @@ namespace Tests
         public void Job07_Statistics_KQAndCategoriesFromStrongestToWeakest()
         {
             Game.Start();
+            Game.ShowDebugPanel();
             Game.Run(Ann, "tap MainMenuView.OnStartGame", "tap DebugManager.Set10Question", "tap StartGameView.OnStartGame");
             Game.Run(Answer(true), "wait 4", "tap NewRankView.Continue", "tap LessonResultView.OnGoToNextLesson");
             var kq = UserProfiles.Current.Lesson.LastLessonResult.KQ;

@@ -1,7 +1,8 @@
 // Stand-in for the DOTween plug-in: a volume fade on an AudioSource that the player loop runs over
-// game time, OnComplete, and Kill by target.
+// game time and that prints its target volume as it starts, OnComplete, and Kill by target.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace DG.Tweening
@@ -80,6 +81,7 @@ namespace DG.Tweening
     {
         public static Tweener DOFade(this AudioSource target, float endValue, float duration)
         {
+            Console.WriteLine($"AudioSource {target.name}: fade to volume {endValue.ToString("F2", CultureInfo.InvariantCulture)}");
             return DOTween.Add(new Tweener(target, target.volume, endValue, duration, a => target.volume = a));
         }
     }

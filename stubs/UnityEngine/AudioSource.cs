@@ -1,4 +1,5 @@
-// Stand-in for the engine's AudioSource: it prints what it plays and at what volume.
+// Stand-in for the engine's AudioSource: it prints what it plays and at what volume, and plays its
+// clip when its object is switched on, as the engine's play-on-awake default does.
 using System;
 using System.Globalization;
 
@@ -9,6 +10,14 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
 
         public float volume { get; set; } = 1;
+
+        internal override void OnActivated()
+        {
+            if (clip != null)
+            {
+                Play();
+            }
+        }
 
         public void Play()
         {
