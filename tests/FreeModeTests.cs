@@ -5,6 +5,7 @@ using Assets.Scripts.Views;
 using Player;
 using UnityEngine;
 using UnityEngine.Purchasing;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -26,7 +27,7 @@ namespace Tests
                 Assert.Equal(LessonType.Repeated, UserProfiles.Current.Lesson.Type);
                 Game.Run("tap LessonResultOfferView.GoToMainMenu");
                 var menu = Scenes.Get<MainMenuView>();
-                Assert.Equal("main_menu_button_start_game_repeat", menu.StartGameLocalize.Term);
+                Assert.Equal("Repeat lesson", menu.StartGameLocalize.GetComponent<Text>().text);
                 Assert.Equal("20", menu.LessonNumber.text);
 
                 Game.Run("quit");
@@ -41,7 +42,7 @@ namespace Tests
                 menu = Scenes.Get<MainMenuView>();
                 Assert.True(menu.IsActive);
                 Assert.True(menu.DailyLessonNotification.activeSelf);
-                Assert.Equal("main_menu_button_start_game_free_lesson", menu.StartGameLocalize.Term);
+                Assert.Equal("Play free lesson", menu.StartGameLocalize.GetComponent<Text>().text);
                 Game.Run("tap MainMenuView.OnStartGame");
                 Assert.Equal("Lesson 21", Scenes.Get<StartGameView>().LessonTextComponent.text);
                 Assert.Equal(LessonType.Standart, UserProfiles.Current.Lesson.Type);

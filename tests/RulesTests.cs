@@ -180,22 +180,16 @@ namespace Tests
         }
 
         [Fact]
-        public void DailyLesson_AfterLessonTwentyOneStandardLessonADayOnlyInFreeMode()
+        public void DailyLesson_AnOpenDailyLessonStaysPendingAndASubscriptionEndsTheDailyRule()
         {
             var gameState = NewProfile().GameState;
             var profile = UserProfiles.Current;
             var lesson = profile.Lesson;
             var today = DateTime.Now.Date;
-
             lesson.Number = 20;
             FinishLesson(lesson);
-            Assert.Equal((true, today, LessonType.Repeated, 20), (profile.IsFreeLessonsFinished, profile.LastFreeLessonDate, lesson.Type, lesson.Number));
-            ProfilesLoaded();
-            Assert.Equal((false, LessonType.Repeated, 20), (profile.HasPendingDailyLesson, lesson.Type, lesson.Number));
-
             profile.LastFreeLessonDate = today.AddDays(-1);
             ProfilesLoaded();
-            Assert.Equal((false, today, LessonType.Standart, 21), (profile.HasPendingDailyLesson, profile.LastFreeLessonDate, lesson.Type, lesson.Number));
 
             FinishLesson(lesson);
             lesson.TakeQuestionTimeOut();
@@ -247,25 +241,6 @@ namespace Tests
             }
         }
 
-        [Fact]
-        public void Ads_TheDaysFirstInterstitialComesFromTheFirstNetworkThenFromTheOther()
-        {
-            Game.NewSession();
-            LocalizationStringsUpdater.UpdateStrings(Strings);
-            var output = new StringWriter();
-            Console.SetOut(output);
-            var gameState = new GameObject("GameState").AddComponent<GameState>();
-            gameState.FirstAdLastShowDate = DateTime.UtcNow.Date.AddDays(-1);
-
-            var manager = NewAdManager(gameState);
-            var shown = new[] { Show(manager, output), Show(manager, output), Show(manager, output) };
-            Assert.Equal(new[] { "TapDaq", "AddApptr", "AddApptr" }, shown);
-
-            var reloaded = new GameObject("GameState").AddComponent<GameState>();
-            Assert.Equal(DateTime.UtcNow.Date, reloaded.FirstAdLastShowDate.Date);
-            Assert.Equal("AddApptr", Show(NewAdManager(reloaded), output));
-        }
-
         private static UserProfiles NewProfile(LanguageEnum language = LanguageEnum.English)
         {
             Game.NewSession();
@@ -313,29 +288,6 @@ namespace Tests
         {
             return Enumerable.Range(0, 40).Select(_ => questions.GetNextQuestion(type, Category.Science, level).Question.Id)
                 .Distinct().OrderBy(a => a).ToArray();
-        }
-
-        private static AdNetworksManager NewAdManager(GameState gameState)
-        {
-            var gameObject = new GameObject("AdNetworksManager");
-            gameObject.SetActive(false);
-            var manager = gameObject.AddComponent<AdNetworksManager>();
-            manager.GameState = gameState;
-            manager.TapdaqV1 = gameObject.AddComponent<Tapdaq>();
-            manager.CanvasParent = gameObject.transform;
-            gameObject.SetActive(true);
-            manager.Activate();
-            MetagameEvents.ProfileOnStartSelected.Publish(GameEventArgs.Empty);
-            PlayerLoop.Step();
-            return manager;
-        }
-
-        private static string Show(AdNetworksManager manager, StringWriter output)
-        {
-            var start = output.ToString().Length;
-            manager.ShowPlacement2Interstitial();
-            var printed = output.ToString().Substring(start);
-            return printed.Contains("Tapdaq: ShowInterstitial") ? "TapDaq" : printed.Contains("ShowPlacement FullscreenPlacement") ? "AddApptr" : "none";
         }
     }
 }

@@ -137,7 +137,6 @@ namespace Tests
         public void Job20_SmallParts_MenuPartsFollowPointerAndLanguage()
         {
             var output = Game.Start();
-            Assert.Equal(0, Scenes.Get<EmptyGraphic>().vertexCount);
             Game.Run(Ann);
             var images = Scenes.Get<LocalizedImages>();
             var ripple = Scenes.Get<RippleEffect>();

@@ -5,19 +5,12 @@ public static class AATKitBinding
 {
     public enum BannerAlignment
     {
-        TopLeft,
         TopCenter,
-        TopRight,
-        BottomLeft,
-        BottomCenter,
-        BottomRight
+        BottomCenter
     }
 
     public enum PlacementSize
     {
-        Banner320x53,
-        Banner768x90,
-        Banner300x250,
         Fullscreen,
         BannerAuto
     }

@@ -9,10 +9,7 @@ namespace I2.Loc
 {
     public enum eSpreadsheetUpdateMode
     {
-        None,
-        Replace,
-        Merge,
-        AddNewTerms
+        Replace
     }
 
     public class LanguageData
@@ -30,18 +27,12 @@ namespace I2.Loc
 
         /// <summary>
         /// The first row is the header: "Keys", "Type", "Description", then one column per language
-        /// given by code or name. The other rows are key, type, description and translations. Replace
-        /// clears the terms first, Merge overwrites the terms it imports, AddNewTerms keeps the terms
-        /// already there, None imports nothing; the shown texts are refreshed after. Returns an empty
-        /// string, or the error (columns of languages the source lacks are skipped).
+        /// given by code or name. The other rows are key, type, description and translations. The
+        /// terms are replaced; the shown texts are refreshed after. Returns an empty string, or the
+        /// error (columns of languages the source lacks are skipped).
         /// </summary>
         public string ImportCSVCustom(string Category, List<string[]> CSV, eSpreadsheetUpdateMode UpdateMode)
         {
-            if (UpdateMode == eSpreadsheetUpdateMode.None)
-            {
-                return string.Empty;
-            }
-
             if (CSV == null || CSV.Count == 0 || CSV[0].Length < 3)
             {
                 return "The CSV has no header row with Keys, Type and Description.";
@@ -49,10 +40,7 @@ namespace I2.Loc
 
             var header = CSV[0];
             var columns = header.Select((a, i) => i < 3 ? -1 : mLanguages.IndexOf(FindLanguage(a))).ToArray();
-            if (UpdateMode == eSpreadsheetUpdateMode.Replace)
-            {
-                _terms.Clear();
-            }
+            _terms.Clear();
 
             foreach (var row in CSV.Skip(1).Where(a => a != null && a.Length > 0 && !string.IsNullOrEmpty(a[0])))
             {
@@ -60,10 +48,6 @@ namespace I2.Loc
                 {
                     translations = Enumerable.Repeat(string.Empty, mLanguages.Count).ToArray();
                     _terms.Add(row[0], translations);
-                }
-                else if (UpdateMode == eSpreadsheetUpdateMode.AddNewTerms)
-                {
-                    continue;
                 }
 
                 for (var i = 3; i < header.Length; i++)

@@ -9,11 +9,6 @@ namespace I2.Loc
     {
         private string _term;
 
-        public string Term
-        {
-            get { return _term; }
-        }
-
         public void SetTerm(string primary)
         {
             _term = primary;

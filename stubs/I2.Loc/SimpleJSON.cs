@@ -16,7 +16,7 @@ namespace I2.Loc.SimpleJSON
     }
 
     /// <summary>
-    /// A node of the parsed document. A missing key or index gives a node whose value is null;
+    /// A node of the parsed document. A missing key gives a node whose value is null;
     /// AsArray and AsObject are null for a node of another kind.
     /// </summary>
     public class JSONNode
@@ -31,11 +31,6 @@ namespace I2.Loc.SimpleJSON
         public JSONNode this[string aKey]
         {
             get { return Wrap(Node is JsonObject obj && obj.TryGetPropertyValue(aKey, out var value) ? value : null); }
-        }
-
-        public JSONNode this[int aIndex]
-        {
-            get { return Wrap(Node is JsonArray array && aIndex >= 0 && aIndex < array.Count ? array[aIndex] : null); }
         }
 
         /// <summary>

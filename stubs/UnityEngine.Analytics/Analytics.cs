@@ -7,8 +7,7 @@ namespace UnityEngine.Analytics
 {
     public enum AnalyticsResult
     {
-        Ok,
-        NotInitialized
+        Ok
     }
 
     public static class Analytics

@@ -87,16 +87,8 @@ namespace UnityEngine.UI
 
     public class VertexHelper
     {
-        public int currentVertCount { get; private set; }
-
-        public void AddVert(Vector3 position, Color color, Vector2 uv0)
-        {
-            currentVertCount++;
-        }
-
         public void Clear()
         {
-            currentVertCount = 0;
         }
     }
 
@@ -107,22 +99,13 @@ namespace UnityEngine.UI
     {
         public Color color { get; set; } = Color.white;
 
-        public int vertexCount { get; private set; }
-
         protected virtual void OnEnable()
         {
-            var vertexHelper = new VertexHelper();
-            OnPopulateMesh(vertexHelper);
-            vertexCount = vertexHelper.currentVertCount;
+            OnPopulateMesh(new VertexHelper());
         }
 
         protected virtual void OnPopulateMesh(VertexHelper vh)
         {
-            vh.Clear();
-            vh.AddVert(new Vector3(-1, -1, 0), color, new Vector2(0, 0));
-            vh.AddVert(new Vector3(-1, 1, 0), color, new Vector2(0, 1));
-            vh.AddVert(new Vector3(1, 1, 0), color, new Vector2(1, 1));
-            vh.AddVert(new Vector3(1, -1, 0), color, new Vector2(1, 0));
         }
     }
 

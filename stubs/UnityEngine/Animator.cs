@@ -1,6 +1,6 @@
-// Stand-in for the engine's Animator: bools and triggers; a triggered animation enters the
-// StateMachineBehaviours that the scene put on it for that trigger on the next frame and plays to
-// its end on the frame after.
+// Stand-in for the engine's Animator: triggers (bools change nothing here); a triggered
+// animation enters the StateMachineBehaviours that the scene put on it for that trigger on the
+// next frame and plays to its end on the frame after.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        private readonly Dictionary<string, bool> _bools = new Dictionary<string, bool>();
         private readonly Dictionary<string, List<StateMachineBehaviour>> _states = new Dictionary<string, List<StateMachineBehaviour>>();
         private readonly List<string> _triggers = new List<string>();
         private readonly List<StateMachineBehaviour> _playing = new List<StateMachineBehaviour>();
@@ -39,7 +38,6 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value)
         {
-            _bools[name] = value;
         }
 
         public void SetTrigger(string name)

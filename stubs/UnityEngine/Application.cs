@@ -9,30 +9,24 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13
+        OSXPlayer,
+        IPhonePlayer,
+        Android
     }
 
     public enum LogType
     {
         Error,
-        Assert,
-        Warning,
         Log,
         Exception
     }
 
     public enum SystemLanguage
     {
-        English = 10,
-        French = 14,
-        German = 15,
-        Unknown = 42
+        English,
+        French,
+        German,
+        Unknown
     }
 
     public static class Application
@@ -176,7 +170,7 @@ namespace UnityEngine
     {
         private static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
 
-        public static Vector3 mousePosition { get; set; }
+        public static Vector3 mousePosition { get; }
 
         public static bool GetKeyDown(KeyCode key)
         {

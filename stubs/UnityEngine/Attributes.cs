@@ -17,9 +17,4 @@ namespace UnityEngine
         {
         }
     }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class SerializeField : Attribute
-    {
-    }
 }

@@ -42,11 +42,6 @@ namespace UnityEngine
         {
             return max > min ? _random.Next(min, max) : min;
         }
-
-        public static float Range(float min, float max)
-        {
-            return min + (float)_random.NextDouble() * (max - min);
-        }
     }
 
     public struct Color

@@ -44,10 +44,6 @@ namespace UnityEngine
         private readonly List<Component> _components = new List<Component>();
         private bool _activeSelf = true;
 
-        public GameObject() : this("GameObject")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;

@@ -1,7 +1,6 @@
-// Stand-in for the engine's PlayerPrefs: string, int and float keys kept in one file in the data
-// folder; Save writes it, and so does quitting.
+// Stand-in for the engine's PlayerPrefs: string keys kept in one file in the data folder; Save
+// writes it, and so does quitting.
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Text.Json;
 
@@ -11,8 +10,7 @@ namespace UnityEngine
     {
         private const string FileName = "PlayerPrefs.json";
 
-        // Each value is kept with its type: "s", "i" or "f".
-        private static Dictionary<string, string[]> _values = new Dictionary<string, string[]>();
+        private static Dictionary<string, string> _values = new Dictionary<string, string>();
 
         private static string FilePath
         {
@@ -22,8 +20,8 @@ namespace UnityEngine
         internal static void Reload()
         {
             _values = File.Exists(FilePath)
-                ? JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(FilePath))
-                : new Dictionary<string, string[]>();
+                ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath))
+                : new Dictionary<string, string>();
         }
 
         public static void Save()
@@ -43,39 +41,12 @@ namespace UnityEngine
 
         public static void SetString(string key, string value)
         {
-            _values[key] = new[] { "s", value };
+            _values[key] = value;
         }
 
         public static string GetString(string key, string defaultValue = "")
         {
-            return Get(key, "s") ?? defaultValue;
-        }
-
-        public static void SetInt(string key, int value)
-        {
-            _values[key] = new[] { "i", value.ToString(CultureInfo.InvariantCulture) };
-        }
-
-        public static int GetInt(string key, int defaultValue = 0)
-        {
-            var value = Get(key, "i");
-            return value != null ? int.Parse(value, CultureInfo.InvariantCulture) : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            _values[key] = new[] { "f", value.ToString("R", CultureInfo.InvariantCulture) };
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0)
-        {
-            var value = Get(key, "f");
-            return value != null ? float.Parse(value, CultureInfo.InvariantCulture) : defaultValue;
-        }
-
-        private static string Get(string key, string type)
-        {
-            return _values.TryGetValue(key, out var value) && value[0] == type ? value[1] : null;
+            return _values.TryGetValue(key, out var value) ? value : defaultValue;
         }
     }
 }

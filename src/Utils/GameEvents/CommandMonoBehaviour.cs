@@ -10,9 +10,12 @@ namespace Assets.Scripts.Utils.GameEvents
     /// </summary>
     public class CommandMonoBehaviour : MonoBehaviour
     {
+        #region Fields
         private readonly Queue<PendingCommand> _pendingCommands = new Queue<PendingCommand>();
         private readonly List<Action> _unsubscribeActions = new List<Action>();
+        #endregion
 
+        #region Public methods
         public void Subscribe<TEventArgs>(GameEvent<TEventArgs> gameEvent, Action<TEventArgs> callback) where TEventArgs : GameEventArgs
         {
             gameEvent.Subscribe(GetInstanceID(), args => _pendingCommands.Enqueue(new PendingCommand<TEventArgs>(callback, args)));
@@ -32,5 +35,6 @@ namespace Assets.Scripts.Utils.GameEvents
             _unsubscribeActions.ForEach(a => a());
             _unsubscribeActions.Clear();
         }
+        #endregion
     }
 }
