@@ -116,11 +116,10 @@ namespace Player
             }
 
             // A release build's scene holds the debug panel switched off.
-            var debugPanel = new GameObject("DebugPanel");
-            debugPanel.transform.SetParent(canvas.transform);
-            debugPanel.SetActive(false);
-            Create(typeof(DebugManager), nameof(DebugManager), debugPanel.transform);
-            Create(typeof(TestDataManager), nameof(TestDataManager), debugPanel.transform);
+            var debugPanel = Placeholder<Transform>("DebugPanel", canvas.transform);
+            debugPanel.gameObject.SetActive(false);
+            Create(typeof(DebugManager), nameof(DebugManager), debugPanel);
+            Create(typeof(TestDataManager), nameof(TestDataManager), debugPanel);
 
             BuildParts(canvas.transform);
             foreach (var component in Created.ToArray())
