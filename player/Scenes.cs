@@ -33,7 +33,7 @@ namespace Player
             { "Difficulties", 5 }, { "AnswersTextComponents", 4 }, { "Buttons", 4 },
             { "ButtonsBackgrounds", 4 }, { "ProfileAnimators", 3 }, { "ButtonsTexts", 3 },
             { "LocalizationSprites", 3 }, { "ButtonCanvasGroups", 3 }, { "MusicOnOffSprites", 2 },
-            { "SoundsOnOffSprites", 2 }, { "InputFieldGraphics", 2 }, { "LockButtons", 3 }, { "ButtonElements", 3 }
+            { "SoundsOnOffSprites", 2 }, { "InputFieldGraphics", 2 }, { "ButtonElements", 3 }
         };
 
         /// <summary>
@@ -217,6 +217,10 @@ namespace Player
             Buttons["OptionsView.OnStarSelected"] = _ => starRating.gameObject;
             Buttons["OptionsView.OnEmailCustomerServiceSelected"] = _ => options.EmailButton;
             Buttons["OptionsView.OnRateApplication"] = _ => options.RateButton;
+            Buttons["OptionsView.OnNowThanksSelected"] = _ => options.FeedbackAnimator.gameObject;
+            options.LockButtons = new[] { "MainMenuButton", "ProfilesButton" }.Select(a => Placeholder<Button>(a, options.Content.transform)).ToList();
+            Buttons["OptionsView.OnGoToMainMenu"] = _ => options.LockButtons[0].gameObject;
+            Buttons["OptionsView.OnGoToProfilesView"] = _ => options.LockButtons[1].gameObject;
 
             var debugPanel = Get<DebugManager>();
             debugPanel.BuildTimeStamp = ScriptableObject.CreateInstance<BuildTimeStamp>();
