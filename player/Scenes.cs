@@ -217,7 +217,7 @@ namespace Player
             Buttons["OptionsView.OnStarSelected"] = _ => starRating.gameObject;
             Buttons["OptionsView.OnEmailCustomerServiceSelected"] = _ => options.EmailButton;
             Buttons["OptionsView.OnRateApplication"] = _ => options.RateButton;
-            Buttons["OptionsView.OnNowThanksSelected"] = _ => options.FeedbackAnimator.gameObject;
+            Buttons["OptionsView.OnNowThanksSelected"] = _ => feedback.gameObject;
             options.LockButtons = new[] { "MainMenuButton", "ProfilesButton" }.Select(a => Placeholder<Button>(a, options.Content.transform)).ToList();
             Buttons["OptionsView.OnGoToMainMenu"] = _ => options.LockButtons[0].gameObject;
             Buttons["OptionsView.OnGoToProfilesView"] = _ => options.LockButtons[1].gameObject;

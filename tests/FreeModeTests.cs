@@ -16,7 +16,7 @@ namespace Tests
         [Fact]
         public void Job10_FreeMode_AfterLessonTwentyRepeatsWithTheOfferAndGivesOneNewLessonADay()
         {
-            InEnglish(() =>
+            Game.OnDevice("en_US", () =>
             {
                 Game.Start();
                 Game.Run("type GetPlayerNameView.InputField ann");
@@ -60,7 +60,7 @@ namespace Tests
         [Fact]
         public void Job11_TryAMonth_DeclinedByTheStoreThenApprovedStopsAdsAndTheReceiptKeepsIt()
         {
-            InEnglish(() =>
+            Game.OnDevice("en_US", () =>
             {
                 var output = Game.Start();
                 Game.Run("type GetPlayerNameView.InputField ann");
@@ -93,7 +93,7 @@ namespace Tests
         [Fact]
         public void Job11_StartWithoutAReceiptEndsTheSubscriptionAndIOSRestoreFindsNothing()
         {
-            InEnglish(() =>
+            Game.OnDevice("en_US", () =>
             {
                 var output = Game.Start(RuntimePlatform.IPhonePlayer);
                 UnityPurchasing.ApprovePurchasesForTest();
@@ -119,7 +119,7 @@ namespace Tests
         [Fact]
         public void Job12_Ads_PlacementsOnceAProfileIsChosen_InterstitialAfterQuestionFive_DailyOrderAfterLessons()
         {
-            InEnglish(() =>
+            Game.OnDevice("en_US", () =>
             {
                 var output = Game.Start();
                 Assert.DoesNotContain("AATKit: CreatePlacement", output.ToString());
@@ -168,7 +168,7 @@ namespace Tests
         [Fact]
         public void Job15_RatingPrompt_AfterLessonThree_NotNowHidesAndDontAskAgainIsSaved()
         {
-            InEnglish(() =>
+            Game.OnDevice("en_US", () =>
             {
                 Game.Start();
                 Game.Run("type GetPlayerNameView.InputField ann");
@@ -199,7 +199,7 @@ namespace Tests
         [Fact]
         public void Job15_RatingPrompt_RateOpensTheStoreAndNeverAsksAgain()
         {
-            InEnglish(() =>
+            Game.OnDevice("en_US", () =>
             {
                 var output = Game.Start();
                 Game.Run("type GetPlayerNameView.InputField ann");
@@ -215,19 +215,6 @@ namespace Tests
                 Assert.True(Scenes.Get<LessonResultView>().IsActive);
                 Assert.False(Scenes.Get<RateGamePopup>().Content.activeSelf);
             });
-        }
-
-        private static void InEnglish(Action test)
-        {
-            Game.SetDeviceLocale("en_US");
-            try
-            {
-                test();
-            }
-            finally
-            {
-                Game.SetDeviceLocale(null);
-            }
         }
 
         private static void FinishLesson(int number)

@@ -43,6 +43,22 @@ namespace Tests
         }
 
         /// <summary>
+        /// Runs the test on a device with that locale id, and reads the machine's again after.
+        /// </summary>
+        public static void OnDevice(string languageId, Action test)
+        {
+            SetDeviceLocale(languageId);
+            try
+            {
+                test();
+            }
+            finally
+            {
+                SetDeviceLocale(null);
+            }
+        }
+
+        /// <summary>
         /// Profiles without the scene, on the shipped pools, with "Ann" created and current.
         /// </summary>
         public static UserProfiles CreateProfile(GameState gameState)

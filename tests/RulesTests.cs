@@ -16,7 +16,6 @@ namespace Tests
     [Collection("Game")]
     public class RulesTests
     {
-
         private static string Strings
         {
             get { return Resources.Load<TextAsset>("Localizable_strings_DE_EN_FR_Unity").text; }

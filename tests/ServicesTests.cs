@@ -23,7 +23,6 @@ namespace Tests
     {
         private const string Ann = "type GetPlayerNameView.InputField ann";
 
-
         public ServicesTests() => Game.SetDeviceLocale("en_US");
 
         public void Dispose() => Game.SetDeviceLocale(null);

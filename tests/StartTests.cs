@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -15,11 +14,10 @@ namespace Tests
     [Collection("Game")]
     public class StartTests
     {
-
         [Fact]
         public void Job01_StartUp_SavedLanguageWinsOverTheDeviceAndDefaultFilesAreCopiedOnce()
         {
-            OnDevice("fr_FR", () =>
+            Game.OnDevice("fr_FR", () =>
             {
                 var output = Game.Start();
 
@@ -49,7 +47,7 @@ namespace Tests
         [Fact]
         public void Job01_StartUp_QuestionLeftOpenIsShownAsATimeOut()
         {
-            OnDevice("en_US", () =>
+            Game.OnDevice("en_US", () =>
             {
                 Game.Start();
                 Game.Run("type GetPlayerNameView.InputField ann", "tap MainMenuView.OnStartGame", "tap StartGameView.OnStartGame", "quit");
@@ -97,7 +95,7 @@ namespace Tests
         [Fact]
         public void Job03_MainMenu_ShowsTheProfileAndBackSendsTheAppToTheBackground()
         {
-            OnDevice("en_US", () =>
+            Game.OnDevice("en_US", () =>
             {
                 var output = Game.Start();
                 Game.ShowDebugPanel();
@@ -121,7 +119,7 @@ namespace Tests
         [Fact]
         public void Job04_StandardLesson_TenAnswersEndOnTheLessonResult()
         {
-            OnDevice("en_US", () =>
+            Game.OnDevice("en_US", () =>
             {
                 var output = Game.Start();
                 Game.Run("type GetPlayerNameView.InputField ann", "tap MainMenuView.OnStartGame");
@@ -173,7 +171,7 @@ namespace Tests
         [Fact]
         public void Job05_Resume_TheLessonGoesOnWhereItWasAfterARestart()
         {
-            OnDevice("en_US", () =>
+            Game.OnDevice("en_US", () =>
             {
                 Game.Start();
                 Game.ShowDebugPanel();
@@ -224,19 +222,6 @@ namespace Tests
         private static string TextOf(I2.Loc.Localize localize)
         {
             return localize.GetComponent<Text>().text;
-        }
-
-        private static void OnDevice(string languageId, Action test)
-        {
-            Game.SetDeviceLocale(languageId);
-            try
-            {
-                test();
-            }
-            finally
-            {
-                Game.SetDeviceLocale(null);
-            }
         }
     }
 }

@@ -14,7 +14,6 @@ namespace Tests
     [Collection("Game")]
     public class ViewJobsTests : IDisposable
     {
-
         private const string Ann = "type GetPlayerNameView.InputField ann";
         private static readonly string[] ToProfiles = { Ann, "tap MainMenuView.OnGoToOptionsView", "tap OptionsView.OnGoToProfilesView" };
 
