@@ -237,7 +237,7 @@ namespace Tests
                     context.Response.Close();
                 }
             });
-            Environment.SetEnvironmentVariable("WWW_HOSTS", "appfiles.example=127.0.0.1:" + port + ",applinks.example=127.0.0.1:" + port);
+            Environment.SetEnvironmentVariable("WWW_HOSTS", "appfiles.example=http://127.0.0.1:" + port + ",applinks.example=http://127.0.0.1:" + port);
             try
             {
                 test(Game.Start());

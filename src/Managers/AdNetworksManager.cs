@@ -213,6 +213,17 @@ namespace Assets.Scripts.Managers
             }
         }
 
+        public new void OnDestroy()
+        {
+            base.OnDestroy();
+            Tapdaq.didDisplayInterstitial -= TapdaqDidDisplayInterstitial;
+            Tapdaq.didFailToConnectToServer -= TapdaqDidFailToConnectToServer;
+            Tapdaq.didFailToLoadInterstitial -= TapdaqDidFailToLoadInterstitial;
+            Tapdaq.hasInterstitialsAvailableForOrientation -= TapdaqHasInterstitialsAvailableForOrientation;
+            Tapdaq.hasNoInterstitialsAvailable -= TapdaqHasNoInterstitialsAvailable;
+            Tapdaq.willDisplayInterstitial -= TapdaqWillDisplayInterstitial;
+        }
+
         private void TapdaqWillDisplayInterstitial()
         {
             Debug.Log("AdNetworksManager.TapdaqWillDisplayInterstitial");

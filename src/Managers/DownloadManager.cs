@@ -13,7 +13,7 @@ namespace Assets.Scripts.Managers
 
         private const string VersionFileName = "knowledgetrainer_unity_localisation_version.txt";
 
-        private const string VersionUrl = "http://appfiles.example/p/apps/knowledgetrainerfree/knowledgetrainer_unity_localisation_version.txt";
+        private const string VersionUrl = "https://appfiles.example/p/apps/knowledgetrainerfree/knowledgetrainer_unity_localisation_version.txt";
 
         #endregion
 
@@ -21,7 +21,7 @@ namespace Assets.Scripts.Managers
 
         private const string RegionLinksFileName = "regionlinks.json";
 
-        private const string RegionLinksUrl = "http://applinks.example/p/apps/regionlinks.json";
+        private const string RegionLinksUrl = "https://applinks.example/p/apps/regionlinks.json";
 
         #endregion
 
@@ -29,7 +29,7 @@ namespace Assets.Scripts.Managers
 
         public const string StringsFileName = "Localizable_strings_DE_EN_FR_Unity.csv";
 
-        private const string StringsUrl = "http://appfiles.example/p/apps/knowledgetrainerfree/Localizable_strings_DE_EN_FR_Unity.csv";
+        private const string StringsUrl = "https://appfiles.example/p/apps/knowledgetrainerfree/Localizable_strings_DE_EN_FR_Unity.csv";
 
         #endregion
 
@@ -42,6 +42,8 @@ namespace Assets.Scripts.Managers
         public TextAsset DefaultStrings;
 
         public OtherGameItem[] OtherGameItems;
+
+        private bool _isUpdateFailed;
 
         #region MonoBehaviour
 
@@ -121,11 +123,14 @@ namespace Assets.Scripts.Managers
             {
                 Debug.Log("New server version is detected.");
 
-                Overwrite(VersionFileName, www.text);
-
                 yield return StartCoroutine(LoadRegionLinks());
                 yield return StartCoroutine(LoadStrings());
                 yield return StartCoroutine(LoadOtherGamesIcons());
+
+                if (!_isUpdateFailed)
+                {
+                    Overwrite(VersionFileName, www.text);
+                }
             }
         }
 
@@ -141,6 +146,7 @@ namespace Assets.Scripts.Managers
             }
             else
             {
+                _isUpdateFailed = true;
                 Debug.Log("Region links loading error: " + www.error);
             }
         }
@@ -160,6 +166,7 @@ namespace Assets.Scripts.Managers
             }
             else
             {
+                _isUpdateFailed = true;
                 Debug.Log("Strings loading error: " + www.error);
             }
         }

@@ -25,6 +25,12 @@ namespace Assets.Scripts.Views
             LocalizationManager.OnLocalizeEvent += LocalizeStrings;
         }
 
+        public new void OnDestroy()
+        {
+            base.OnDestroy();
+            LocalizationManager.OnLocalizeEvent -= LocalizeStrings;
+        }
+
         protected override void OnShow()
         {
             LocalizeStrings();

@@ -32,6 +32,11 @@ namespace Assets.Scripts.Views
             LocalizeMainMessage();
         }
 
+        public void OnDestroy()
+        {
+            LocalizationManager.OnLocalizeEvent -= LocalizeMainMessage;
+        }
+
         public void ShowIfTheTime()
         {
             if (GameState.IsDoNotAskRateGameAgain)

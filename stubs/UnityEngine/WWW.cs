@@ -1,6 +1,6 @@
 // Stand-in for the engine's WWW: a real HTTP GET in the background. The game's servers are fixed
-// hosts that don't resolve here, so the setting WWW_HOSTS ("host=address[:port],...") maps a host
-// name to an address on this machine.
+// hosts that don't resolve here, so the setting WWW_HOSTS ("host=scheme://address[:port],...") maps
+// a host name to a server on this machine.
 using System;
 using System.Linq;
 using System.Net.Http;
@@ -74,9 +74,10 @@ namespace UnityEngine
                 .FirstOrDefault(a => a.Length == 2 && a[0].Trim() == uri.Host);
             if (mapping != null)
             {
-                var address = mapping[1].Trim().Split(':');
-                uri.Host = address[0];
-                uri.Port = address.Length > 1 ? int.Parse(address[1]) : 80;
+                var address = new Uri(mapping[1].Trim());
+                uri.Scheme = address.Scheme;
+                uri.Host = address.Host;
+                uri.Port = address.Port;
             }
 
             return uri.Uri.ToString();
