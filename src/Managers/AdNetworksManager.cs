@@ -213,7 +213,7 @@ namespace Assets.Scripts.Managers
             }
         }
 
-        public new void OnDestroy()
+        public override void OnDestroy()
         {
             base.OnDestroy();
             Tapdaq.didDisplayInterstitial -= TapdaqDidDisplayInterstitial;

@@ -25,7 +25,7 @@ namespace Assets.Scripts.Views
             LocalizationManager.OnLocalizeEvent += LocalizeStrings;
         }
 
-        public new void OnDestroy()
+        public override void OnDestroy()
         {
             base.OnDestroy();
             LocalizationManager.OnLocalizeEvent -= LocalizeStrings;

@@ -30,7 +30,7 @@ namespace Assets.Scripts.Utils.GameEvents
             }
         }
 
-        public void OnDestroy()
+        public virtual void OnDestroy()
         {
             _unsubscribeActions.ForEach(a => a());
             _unsubscribeActions.Clear();
