@@ -7,7 +7,7 @@ using UnityEngine;
 namespace Assets.Scripts
 {
     /// <summary>
-    /// Stores progress as one "index|state" line per answered question in a text file named after
+    /// Stores progress as one "id|state" line per answered question in a text file named after
     /// the profile id and language.
     /// </summary>
     public class FilesGameStorage : GameStorage
@@ -27,10 +27,10 @@ namespace Assets.Scripts
 
             foreach (var questionProgress in questionsProgress)
             {
-                var questionIndex = questionProgress.Key;
+                var questionId = questionProgress.Key;
                 var answerState = questionProgress.Value;
 
-                output.AppendLine(questionIndex + "|" + (int)answerState);
+                output.AppendLine(questionId + "|" + (int)answerState);
             }
 
             // Overwrites the whole file, so the list passed in must be the complete progress, not

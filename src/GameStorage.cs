@@ -63,7 +63,7 @@ namespace Assets.Scripts
         public abstract void DeleteQuestionsProgress();   
 
         /// <summary>
-        /// Each entry is "index|state", both integers, for example "12|2" giving question 12 with
+        /// Each entry is "id|state", both integers, for example "12|2" giving question 12 with
         /// AnswerState 2. A malformed entry makes int.Parse or the index throw, so the whole load
         /// fails rather than skipping the entry.
         /// </summary>
@@ -74,9 +74,9 @@ namespace Assets.Scripts
             foreach (var questionProgressString in questionsProgressStrings)
             {
                 var questionProgressParts = questionProgressString.Split('|');
-                var questionIndex = int.Parse(questionProgressParts[0]);
+                var questionId = int.Parse(questionProgressParts[0]);
                 
-                questionsProgress.Add(new KeyValuePair<int, AnswerState>(questionIndex, (AnswerState)int.Parse(questionProgressParts[1])));
+                questionsProgress.Add(new KeyValuePair<int, AnswerState>(questionId, (AnswerState)int.Parse(questionProgressParts[1])));
             }
             
             Debug.Log("Load questions progress. Done. Answered questions: " + questionsProgress.Count);

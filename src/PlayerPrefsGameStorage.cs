@@ -32,10 +32,10 @@ namespace Assets.Scripts
             {
                 output.Append(separator);
 
-                var questionIndex = questionProgress.Key;
+                var questionId = questionProgress.Key;
                 var answerState = questionProgress.Value;
 
-                output.Append(questionIndex + "|" + (int)answerState);
+                output.Append(questionId + "|" + (int)answerState);
 
                 separator = ";";
             }
