@@ -37,7 +37,7 @@ namespace Assets.Scripts.Views
         /// <summary>
         /// The platform the game runs on, which decides whether the star rating is offered.
         /// </summary>
-        private new GameBuildTargetPlatform Target
+        private GameBuildTargetPlatform Platform
         {
             get { return Application.platform == RuntimePlatform.IPhonePlayer ? GameBuildTargetPlatform.iOS : GameBuildTargetPlatform.Android; }
         }
@@ -52,7 +52,7 @@ namespace Assets.Scripts.Views
             SoundsSlider.value = GameState.SoundsVolume;
             UpdateIcons();
 
-            if (Target == GameBuildTargetPlatform.iOS)
+            if (Platform == GameBuildTargetPlatform.iOS)
             {
                 FeedbackAnimator.gameObject.SetActive(false);
                 UpdateStars();
@@ -190,8 +190,8 @@ namespace Assets.Scripts.Views
         private string GetMailBody()
         {
             var message = LocalizationManager.GetTermTranslation("customer_service_email_text");
-            var deviceModel = SystemInfo.operatingSystem;
-            var deviceName = SystemInfo.deviceModel;
+            var operatingSystem = SystemInfo.operatingSystem;
+            var deviceModel = SystemInfo.deviceModel;
             var version = Application.version;
             var udid = SystemInfo.deviceUniqueIdentifier;
             var osLanguage = Application.systemLanguage.ToString();
@@ -199,7 +199,7 @@ namespace Assets.Scripts.Views
             var pushNotificationKey = PushNotificator.GetToken();
             var fullVersionActivationStatus = !GameState.HasSubscription ? "not active" : "full version active";
             var fullVersionActivationDate = !GameState.HasSubscription ? "no" : GameState.SubscriptionEndDate.ToString();
-            message = string.Format(message, deviceModel, deviceName, version, udid, osLanguage, gameLanguage, pushNotificationKey, fullVersionActivationStatus, fullVersionActivationDate);
+            message = string.Format(message, operatingSystem, deviceModel, version, udid, osLanguage, gameLanguage, pushNotificationKey, fullVersionActivationStatus, fullVersionActivationDate);
 
             return System.Uri.EscapeUriString(message);
         }

@@ -37,8 +37,8 @@ namespace Assets.Scripts.Views
             var termDescription = string.Format("other_games_text_app_{0}_{1}_desc", Id, device);
             DescriptionLocalize.SetTerm(termDescription);
 
-            var productId = string.Format("other_games_text_app_{0}_{1}_key_string", Id, device);
-            ProductId = LocalizationManager.GetTermTranslation(productId);
+            var productIdTerm = string.Format("other_games_text_app_{0}_{1}_key_string", Id, device);
+            ProductId = LocalizationManager.GetTermTranslation(productIdTerm);
         }
 
         private string GetDevice()

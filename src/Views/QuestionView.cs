@@ -42,7 +42,7 @@ namespace Assets.Scripts.Views
             var answers = question.GetAnswers();
             // Assumes GetAnswers returns at least four items, matching the four answer slots and
             // the A–D animator triggers.
-            for (var i = 0; i < 4; i++)
+            for (var i = 0; i < GameConsts.AnswersInQuestion; i++)
             {
                 AnswersTextComponents[i].text = answers[i];
             }
@@ -94,11 +94,11 @@ namespace Assets.Scripts.Views
 
             // The trigger follows the correct answer's slot, not the chosen one; indexes outside
             // 0–3 throw.
-            Animator.SetTrigger(GetSelectAnswerAnimatorTriger(Lesson.LastQuestionResult.CorrectAnswerIndex));
+            Animator.SetTrigger(GetSelectAnswerAnimatorTrigger(Lesson.LastQuestionResult.CorrectAnswerIndex));
             SwitchAfterOut(Lesson.NavigationPath.GetFirst());
         }
 
-        private string GetSelectAnswerAnimatorTriger(int answerIndex)
+        private string GetSelectAnswerAnimatorTrigger(int answerIndex)
         {
             switch (answerIndex)
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Managers;
 using Assets.Scripts.Utils;
@@ -6,10 +7,7 @@ using Assets.Scripts.Utils.GameEvents;
 using Assets.Scripts.Utils.Tweens;
 using I2.Loc;
 using UnityEngine;
-using GameObject = UnityEngine.GameObject;
-using Image = UnityEngine.UI.Image;
-using Localize = I2.Loc.Localize;
-using Text = UnityEngine.UI.Text;
+using UnityEngine.UI;
 
 namespace Assets.Scripts.Views
 {
@@ -31,7 +29,7 @@ namespace Assets.Scripts.Views
         public GameObject DifficultyUp;
         public GameObject DifficultyDown;
         public GameObject DifficultyStay;
-        public System.Collections.Generic.List<Image> DifficultyIcons;
+        public List<Image> DifficultyIcons;
         public float KQRunDuration;
         public float LifeTime;
 
@@ -102,26 +100,26 @@ namespace Assets.Scripts.Views
 
         private void SetMotivationMessage(QuestionResult questionResult)
         {
-            string message;
+            string term;
             switch (questionResult.AnswerResult)
             {
                 case AnswerResult.Correct:
-                    message = GetCorrectMotivationTerms(questionResult);
+                    term = GetCorrectMotivationTerm(questionResult);
                     break;
                 case AnswerResult.Wrong:
-                    message = GetWrongMotivationTerms(questionResult);
+                    term = GetWrongMotivationTerm(questionResult);
                     break;
                 case AnswerResult.TimeOut:
-                    message = "standard_commentary_text_time_up";
+                    term = "standard_commentary_text_time_up";
                     break;
                 default:
                     throw new Exception("Not supported answer result: " + questionResult.AnswerResult);
             }
 
-            MotivationTextLocalize.SetTerm(message);
+            MotivationTextLocalize.SetTerm(term);
         }
 
-        private string GetCorrectMotivationTerms(QuestionResult questionResult)
+        private string GetCorrectMotivationTerm(QuestionResult questionResult)
         {
             // Streak messages only at exactly 3, 5 and 7; other streak lengths fall through to the
             // level-based pool.
@@ -170,7 +168,7 @@ namespace Assets.Scripts.Views
             return GameRandom.NextItem(terms);
         }
 
-        private string GetWrongMotivationTerms(QuestionResult questionResult)
+        private string GetWrongMotivationTerm(QuestionResult questionResult)
         {
             var prefixMask = $"question_result_motivation_text_level{questionResult.OldDifficultyLevel}_wrong";
             var terms = LocalizationManager.GetTermsList().Where(a => a.StartsWith(prefixMask)).ToList();

@@ -29,10 +29,10 @@ namespace Assets.Scripts.Views
 
         private void AutoQualitySettings()
         {
-            var memorySize = SystemInfo.systemMemorySize;
+            var systemMemorySize = SystemInfo.systemMemorySize;
             var processorCount = SystemInfo.processorCount;
-            Debug.Log("AutoQualitySettings. MemorySize: " + memorySize + ", processorCount: " + processorCount);
-            if (memorySize < MemorySize)
+            Debug.Log("AutoQualitySettings. MemorySize: " + systemMemorySize + ", processorCount: " + processorCount);
+            if (systemMemorySize < MemorySize)
             {
                 Debug.Log("Set quality level: " + LowQualityName);
                 SetQualityLevel(LowQualityName);

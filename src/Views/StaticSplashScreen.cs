@@ -21,8 +21,8 @@ namespace Assets.Scripts.Views
 
             // The stored flag is compared with the text "True"; without it the device language is
             // used.
-            var isSaved = PlayerPrefs.GetString(LanguageWasChangedKey) == "True";
-            if (isSaved)
+            var languageWasChanged = PlayerPrefs.GetString(LanguageWasChangedKey) == "True";
+            if (languageWasChanged)
             {
                 var languageString = PlayerPrefs.GetString(CurrentLanguageKey);
                 // Enum.Parse throws if the stored name is not a LanguageEnum member.
