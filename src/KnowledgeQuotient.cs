@@ -25,7 +25,7 @@ namespace Assets.Scripts
         {
             float rankDivFactor = UserProfiles.Current.Rank.KQDivFactor;
             Debug.Log(string.Format("KQ updating, remsec:{0}, qLev:{1}, rankDiv:{2}", remainingSeconds, questionLevel, rankDivFactor));
-            Value += (remainingSeconds * 0.666666686534882f * questionLevel / rankDivFactor) * KnowledgeFactor;
+            Value += (remainingSeconds * 0.6666667f * questionLevel / rankDivFactor) * KnowledgeFactor;
         }
     }
 }

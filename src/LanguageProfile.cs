@@ -19,7 +19,7 @@ namespace Assets.Scripts
             Language = language;
             UserQuestionsPool = userQuestionsPool;
             // Default level 1 before loading, so a new profile starts at the easiest difficulty.
-            DifficultyLevel = 1;
+            DifficultyLevel = GameConsts.MinDifficultyLevel;
 
             PlayerPrefsMapper.Load(this);
             InitializeLesson();
@@ -143,7 +143,7 @@ namespace Assets.Scripts
             int change = isAnswerCorrect ? +1 : -1;
             // Each answer moves the level by one within 1 to 5, e.g. a correct answer at 5 stays
             // 5.
-            DifficultyLevel = Mathf.Clamp(DifficultyLevel + change, 1, 5); //diff. level max is 5, min is 1
+            DifficultyLevel = Mathf.Clamp(DifficultyLevel + change, GameConsts.MinDifficultyLevel, GameConsts.MaxDifficultyLevel);
             Debug.Log("Difficulty level recalculated: " + DifficultyLevel);
         }
 

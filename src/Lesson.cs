@@ -17,7 +17,7 @@ namespace Assets.Scripts
 
             Number = lessonNumber;
             Type = type;
-            this.LanguageProfile = languageProfile;
+            LanguageProfile = languageProfile;
         }
 
         #endregion
@@ -173,7 +173,7 @@ namespace Assets.Scripts
             }
             else
             {
-                LastQuestionResult.IsLessonCompleted = QuestionNumber == 10;
+                LastQuestionResult.IsLessonCompleted = QuestionNumber == GameConsts.QuestionsInLesson;
             }
 
             if (LastQuestionResult.IsLessonCompleted)

@@ -36,12 +36,12 @@ namespace Assets.Scripts
         /// </summary>
         public void Awake()
         {
-            this.Subscribe<GameEventArgs>(MetagameEvents.SettingsLoaded, _ =>
+            Subscribe<GameEventArgs>(MetagameEvents.SettingsLoaded, _ =>
             {
                 UpdatePercentage();
             });
             
-            this.UpdatePercentage();
+            UpdatePercentage();
         }
         
         public void Start()
@@ -64,7 +64,7 @@ namespace Assets.Scripts
 
             // There are always three slots. An unset id gives an empty placeholder, so no slot is
             // null.
-            All = new UserProfile[3];
+            All = new UserProfile[GameConsts.ProfilesCount];
             
             All[0] = Load(GameState.Profile1Id);
             All[1] = Load(GameState.Profile2Id);
@@ -143,7 +143,7 @@ namespace Assets.Scripts
                 return false;
             }
 
-            if (playerName.Length > 12)
+            if (playerName.Length > GameConsts.ProfileNameMaxLength)
             {
                 return false;
             }

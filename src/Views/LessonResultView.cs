@@ -29,7 +29,7 @@ namespace Assets.Scripts.Views
 
             LessonResult.text = string.Format(LocTerms.LessonNumberResult, lessonResult.Number);
             // The denominator is fixed at 10, which matches the "{0}of10" motivation terms below.
-            CorrectQuestions.text = string.Format("{0}/{1}", lessonResult.CorrectAnsweredCount, 10);
+            CorrectQuestions.text = string.Format("{0}/{1}", lessonResult.CorrectAnsweredCount, GameConsts.QuestionsInLesson);
             KQValue.text = lessonResult.KQ.ToString("F1");
             NewHighestKQEffect.SetActive(lessonResult.IsNewHighestKQ);
             NextButtonText.SetTerm(Lesson.Type == LessonType.Repeated ? "general_button_continue" : "lesson_result_button_next_lesson");

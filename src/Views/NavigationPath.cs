@@ -23,8 +23,7 @@ namespace Assets.Scripts.Views
         public ViewBase GetBack(ViewBase currentView)
         {
             var index = Views.IndexOf(currentView);
-            var result = Views[index - 1];
-            return result;
+            return Views[index - 1];
         }
 
         /// <summary>
@@ -33,9 +32,7 @@ namespace Assets.Scripts.Views
         public ViewBase GetNext(ViewBase currentView)
         {
             var index = Views.IndexOf(currentView);
-            var result = Views[index + 1];
-
-            return result;
+            return Views[index + 1];
         }
 
         public ViewBase GetLast()

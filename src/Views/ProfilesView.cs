@@ -22,7 +22,7 @@ namespace Assets.Scripts.Views
         public Animator[] ProfileAnimators;
         public Text[] ButtonsTexts;
         public Text ProfileNumber;
-        public UnityEngine.UI.Button DeleteButton;
+        public Button DeleteButton;
 
         public UserProfile SelectedUserProfile { get; private set; }
 
@@ -39,7 +39,7 @@ namespace Assets.Scripts.Views
         {
             // Assumes exactly three slots; ButtonsTexts, ProfileAnimators and UserProfiles.All
             // each need at least three entries.
-            for (var i = 0; i < 3; i++)
+            for (var i = 0; i < GameConsts.ProfilesCount; i++)
             {
                 // Empty slots show a numbered placeholder, e.g. slot index 1 reads as the Profile
                 // term followed by "2".
@@ -193,7 +193,7 @@ namespace Assets.Scripts.Views
         private static readonly Dictionary<int, Color> _imageColors = new Dictionary<int, Color>();
         private static readonly Dictionary<int, Color> _textColors = new Dictionary<int, Color>();
         
-        public static void Save(UnityEngine.GameObject go)
+        public static void Save(GameObject go)
         {
             var images = go.GetComponentsInChildren<Image>(true);
             foreach (var image in images)
@@ -208,7 +208,7 @@ namespace Assets.Scripts.Views
             }
         }
 
-        public static void Restore(UnityEngine.GameObject go)
+        public static void Restore(GameObject go)
         {
             var images = go.GetComponentsInChildren<Image>(true);
             foreach (var image in images)
