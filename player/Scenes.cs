@@ -63,7 +63,7 @@ namespace Player
 
         private static readonly Dictionary<Type, Component> SceneObjects = new Dictionary<Type, Component>();
         private static readonly List<Component> Created = new List<Component>();
-        private static readonly Dictionary<string, Object> Assets = new Dictionary<string, Object>();
+        private static readonly Dictionary<string, Object> BlankAssets = new Dictionary<string, Object>();
 
         public static Transform Canvas { get; private set; }
 
@@ -322,9 +322,9 @@ namespace Player
         /// </summary>
         private static T Blank<T>(string name) where T : Object, new()
         {
-            if (!Assets.TryGetValue(name, out var asset))
+            if (!BlankAssets.TryGetValue(name, out var asset))
             {
-                Assets[name] = asset = new T { name = name };
+                BlankAssets[name] = asset = new T { name = name };
             }
 
             return (T)asset;

@@ -107,7 +107,7 @@ namespace Assets.Scripts.Test
 		public void Set10Question()
 		{
 			Debug.Log("DebugManager. Set10Questions");
-			UserProfiles.Current.Lesson.QuestionNumber = 10;
+			UserProfiles.Current.Lesson.QuestionNumber = GameConsts.QuestionsInLesson;
 		}
 
 		/// <summary>

@@ -32,9 +32,9 @@ namespace Assets.Scripts.Utils.GameEvents
         /// </summary>
         public void Publish(TEventArgs eventArgs)
         {
-            foreach (var e in _callbacks)
+            foreach (var callback in _callbacks)
             {
-                e.Callback(eventArgs);
+                callback.Callback(eventArgs);
             }
         }
 
